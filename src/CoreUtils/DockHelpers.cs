@@ -1,0 +1,165 @@
+using TORREBEX.Core;
+using TORREBEX.Log;
+using System;
+using System.Linq;
+using System.Xml;
+
+namespace CoreUtils {
+
+    internal static class DockHelpers {
+
+        #region Fields
+
+        private static HsLogger logger = null;
+
+        #endregion Fields
+
+        #region Constructors
+
+        /// <summary>
+        /// Initializes static members of the <see cref="DockHelpers"/> class.
+        /// </summary>
+        static DockHelpers() {
+            //log sys
+            logger = new HsLogger(HSLogType.Ex);
+            // The static constructor runs once, before any member is used, so the logger is
+            // configured before the first LogException call.
+            logger.SetLogDir(Literals.LookupTable.yW8UFEMuF0(2480));
+            logger.SetUserName(Literals.LookupTable.yW8UFEMuF0(2506));
+        }
+
+        #endregion Constructors
+
+        #region Methods
+
+        internal static void LogException(Exception e, string g = null) {
+            logger.LogException(e, g, HSLogFormat.Detail);
+        }
+
+        internal static bool InheritsFrom(Type e, Type g) {
+            // A null type inherits from nothing. A null g is not checked and throws at
+            // g.IsInterface.
+            if(e == null)
+                return false;
+            else if(g.IsInterface && e.GetInterfaces().Any(s => s.Name == g.Name))
+                return true;
+            else if(e == g)
+                return true;
+            else if(e.BaseType == null)
+                return false;
+
+            // Walks up the base-type chain recursively until it finds g or reaches a type with no
+            // base.
+            Type tmpType = e.BaseType;
+
+            if(tmpType == g)
+                return true;
+            else if(InheritsFrom(tmpType, g))
+                return true;
+            else
+                return false;
+        }
+
+        internal static DockAlignment ToDockAlignment(this DockDirection e) {
+            DockAlignment c = DockAlignment.None;
+
+            switch(e) {
+                // The Out directions map to the same alignment as the plain ones. Unknown values
+                // fall through to None.
+                case DockDirection.None:
+                    c = DockAlignment.None;
+                    break;
+
+                case DockDirection.Left:
+                case DockDirection.OutLeft:
+                    c = DockAlignment.Left;
+                    break;
+
+                case DockDirection.Right:
+                case DockDirection.OutRight:
+                    c = DockAlignment.Right;
+                    break;
+
+                case DockDirection.Top:
+                case DockDirection.OutTop:
+                    c = DockAlignment.Top;
+                    break;
+
+                case DockDirection.Bottom:
+                case DockDirection.OutBottom:
+                    c = DockAlignment.Bottom;
+                    break;
+
+                default:
+                    break;
+            }
+
+            return c;
+        }
+
+        internal static DockState ToDockState(this DockDirection e) {
+            // Only the Out directions give an edge dock state. Plain Left, Right, Top, Bottom and
+            // any other value give Document.
+            DockState c = DockState.Document;
+
+            switch(e) {
+                case DockDirection.None:
+                    c = DockState.Document;
+                    break;
+
+                case DockDirection.OutLeft:
+                    c = DockState.DockLeft;
+                    break;
+
+                case DockDirection.OutRight:
+                    c = DockState.DockRight;
+                    break;
+
+                case DockDirection.OutTop:
+                    c = DockState.DockTop;
+                    break;
+
+                case DockDirection.OutBottom:
+                    c = DockState.DockBottom;
+                    break;
+
+                default:
+                    break;
+            }
+
+            return c;
+        }
+
+        //get settings from app.config
+        internal static string ReadConfigValue(string e) {
+            try {
+                //open config file of consumer
+                XmlDocument xdoc = new XmlDocument();
+                // Clearing the resolver stops the loader from fetching external DTDs or entities.
+                xdoc.XmlResolver = null;
+                xdoc.Load(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile);
+
+                //read config file
+                foreach(XmlNode xe in xdoc.DocumentElement) {
+                    if(xe.Name.Equals(Literals.LookupTable.yW8UFEMuF0(2532))) {
+                        foreach(XmlNode xn in xe.ChildNodes) {
+                            //if node is 'add' and 'key' attribute value is the one we look for
+                            if(xn.Name.Equals(Literals.LookupTable.yW8UFEMuF0(2558)) && xn.Attributes[0].Value.Equals(e)) {
+                                //return value of 'value' attribute
+                                return xn.Attributes[1].Value;
+                            }
+                        }
+                        // Only the first matching section is searched.
+                        break;
+                    }
+                }
+                // A missing key gives an empty string, not null.
+                return string.Empty;
+            } catch(Exception ex) {
+                throw ex;
+            }
+        }
+
+        #endregion Methods
+    }
+}
