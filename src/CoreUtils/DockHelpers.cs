@@ -160,6 +160,42 @@ namespace CoreUtils {
             }
         }
 
+        //save a setting into app.config, in the section ReadConfigValue reads
+        internal static void WriteConfigValue(string e, string g) {
+            string file = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
+            string section = Literals.LookupTable.yW8UFEMuF0(2532);
+            string entry = Literals.LookupTable.yW8UFEMuF0(2558);
+            XmlDocument xdoc = new XmlDocument();
+            xdoc.XmlResolver = null;
+            if(System.IO.File.Exists(file))
+                xdoc.Load(file);
+            else
+                xdoc.AppendChild(xdoc.CreateElement("configuration"));
+
+            XmlElement xs = xdoc.DocumentElement[section];
+            if(xs == null) {
+                // the runtime's own configuration reader needs the section declared
+                XmlElement decl = xdoc.DocumentElement["configSections"];
+                if(decl == null)
+                    decl = (XmlElement)xdoc.DocumentElement.PrependChild(xdoc.CreateElement("configSections"));
+                XmlElement sd = xdoc.CreateElement("section");
+                sd.SetAttribute("name", section);
+                sd.SetAttribute("type", "System.Configuration.IgnoreSection, System.Configuration, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a");
+                decl.AppendChild(sd);
+                xs = (XmlElement)xdoc.DocumentElement.AppendChild(xdoc.CreateElement(section));
+            }
+
+            XmlNode xn = xs.ChildNodes.Cast<XmlNode>().FirstOrDefault(s => s.Name.Equals(entry) && s.Attributes[0].Value.Equals(e));
+            if(xn == null) {
+                XmlElement add = xdoc.CreateElement(entry);
+                add.SetAttribute("key", e);
+                add.SetAttribute("value", g);
+                xs.AppendChild(add);
+            } else
+                xn.Attributes[1].Value = g;
+            xdoc.Save(file);
+        }
+
         #endregion Methods
     }
 }

@@ -211,7 +211,7 @@ namespace TORREBEX.Core
 
                 //注册插件
                 PluginResult ret = RegistPlugin(dllName, classFullName);
-                param.RegistPluginResult = ret.GetResult();
+                param.SetPluginType(ret.GetPluginType());
 
                 // Reuse needs both the same ID and the same class. A hit just gets the new params
                 // and is shown again instead of creating a second instance.
@@ -365,7 +365,7 @@ namespace TORREBEX.Core
                 UcfContext.RegistObj(typeof(PluginBase), type, EnumLifeTime.Muit, fullName);
                 PluginResult result = new PluginResult() { IsSuccess = true };
                 // returnValue is never assigned, so the result always carries a null type.
-                result.SetType(returnValue);
+                result.SetPluginType(returnValue);
                 return result;
             }
             catch (Exception e)
