@@ -104,11 +104,11 @@ namespace ThemedWindow
         }
         private int GetShadowWidth()
         {
-            return this.ownerForm.XTheme.ShadowWidth;
+            return this.ownerForm.XTheme.ShadowSize;
         }
         private bool GetUseShadowToResize()
         {
-            return this.ownerForm.XTheme.UseShadowToResize;
+            return this.ownerForm.XTheme.ResizeByShadow;
         }
         private Color GetShadowColor()
         {
@@ -116,11 +116,11 @@ namespace ThemedWindow
         }
         private int GetShadowAlphaDark()
         {
-            return this.ownerForm.XTheme.ShadowAlphaDark;
+            return this.ownerForm.XTheme.ShadowDarkAlpha;
         }
         private int GetShadowAlphaLight()
         {
-            return this.ownerForm.XTheme.ShadowAlphaLight;
+            return this.ownerForm.XTheme.ShadowLightAlpha;
         }
         private Rectangle GetTopLeftRect()
         {

@@ -24,5 +24,10 @@ namespace Resources.Properties
         /// 保存的IO日志级别
         /// </summary>
         internal const string IoLogLevel = "IoLogLevel";
+
+        /// <summary>
+        /// 保存的应用皮肤
+        /// </summary>
+        internal const string AppTheme = "AppTheme";
     }
 }

@@ -196,20 +196,20 @@ namespace TORREBEX.Core.ThemeForm.SelfRenderControl
         /// </summary>
         void SetButonColor()
         {
-            btnClose.ColorTable = owner.XTheme.closeBoxColorTable;
+            btnClose.ColorTable = owner.XTheme.CloseBoxColorTable;
             btnClose.BackImageNormal = owner.XTheme.CloseBoxBackgroundImageNormal;
             btnClose.BackImageHover = owner.XTheme.CloseBoxBackgroundImageHover;
             btnClose.BackImagePressed = owner.XTheme.CloseBoxBackgroundImagePressed;
 
             if (owner.MaximizeBox)
             {
-                btnMax.ColorTable = owner.XTheme.maxBoxColorTable;
+                btnMax.ColorTable = owner.XTheme.MaxRestoreBoxColorTable;
                 btnMax.BackImageNormal = owner.XTheme.MaxBoxBackgroundImageNormal;
                 btnMax.BackImageHover = owner.XTheme.MaxBoxBackgroundImageHover;
                 btnMax.BackImagePressed = owner.XTheme.MaxBoxBackgroundImagePressed;
 
                 // Restore shares the maximise colour table but keeps its own background images.
-                btnRestore.ColorTable = owner.XTheme.maxBoxColorTable;
+                btnRestore.ColorTable = owner.XTheme.MaxRestoreBoxColorTable;
                 btnRestore.BackImageNormal = owner.XTheme.ResBoxBackgroundImageNormal;
                 btnRestore.BackImageHover = owner.XTheme.ResBoxBackgroundImageHover;
                 btnRestore.BackImagePressed = owner.XTheme.ResBoxBackgroundImagePressed;
@@ -217,7 +217,7 @@ namespace TORREBEX.Core.ThemeForm.SelfRenderControl
 
             if (owner.MinimizeBox)
             {
-                btnMin.ColorTable = owner.XTheme.minBoxColorTable;
+                btnMin.ColorTable = owner.XTheme.MinBoxColorTable;
                 btnMin.BackImageNormal = owner.XTheme.MinBoxBackgroundImageNormal;
                 btnMin.BackImageHover = owner.XTheme.MinBoxBackgroundImageHover;
                 btnMin.BackImagePressed = owner.XTheme.MinBoxBackgroundImagePressed;
@@ -225,12 +225,12 @@ namespace TORREBEX.Core.ThemeForm.SelfRenderControl
 
             if (owner.LockWindowBox)
             {
-                btnLock.ColorTable = owner.XTheme.lockBoxColorTable;
+                btnLock.ColorTable = owner.XTheme.LockBoxColorTable;
                 btnLock.BackImageNormal = owner.XTheme.LockWindowBoxBackgroundImageNormal;
                 btnLock.BackImageHover = owner.XTheme.LockWindowBoxBackgroundImageHover;
                 btnLock.BackImagePressed = owner.XTheme.LockWindowBoxBackgroundImagePressed;
 
-                btnUnlock.ColorTable = owner.XTheme.lockBoxColorTable;
+                btnUnlock.ColorTable = owner.XTheme.LockBoxColorTable;
                 btnUnlock.BackImageNormal = owner.XTheme.UnLockWindowBoxBackgroundImageNormal;
                 btnUnlock.BackImageHover = owner.XTheme.UnLockWindowBoxBackgroundImageHover;
                 btnUnlock.BackImagePressed = owner.XTheme.UnLockWindowBoxBackgroundImagePressed;

@@ -198,6 +198,30 @@ namespace TORREBEX.Core.ThemeForm.Theme
         [Description("标题栏颜色是从上到下渐变的，这个值设置下边的颜色值")]
         internal Color CaptionGradientBottomColor { get; set; }
 
+        [Description("标题栏标题文字颜色，为空时使用CaptionForeColor")]
+        internal Color CaptionTitleColor { get; set; }
+
+        [Description("是否使用自定义的按钮前景色：正常时为CaptionForeColor，鼠标经过或按下时为ButtonForeActiveColor")]
+        internal bool UseCustomButtonColor { get; set; }
+
+        [Description("鼠标经过或按下时控制按钮的前景色")]
+        internal Color ButtonForeActiveColor { get; set; }
+
+        [Description("控制按钮之间的间距")]
+        internal int MinBoxOffset { get; set; }
+
+        internal bool AutoDrawButtonImage { get; set; }
+
+        internal bool FixBorderThickness { get; set; }
+
+        internal Color BlendBackColor { get; set; }
+
+        internal Size ActiveButtonSize { get; set; }
+
+        internal Point ActiveButtonLocation { get; set; }
+
+        internal int ActiveButtonSpace { get; set; }
+
         [DefaultValue(null)]
         [Description("标题栏背景图片")]
         public Image CaptionBackgroundImage
@@ -936,6 +960,9 @@ namespace TORREBEX.Core.ThemeForm.Theme
             _unLockWindowBoxBackgroundImagePressed = Ui.Images.ImageResources2.GetBitmap38();
             ThemeName = "湖蓝护眼";
             ResizeBorderWidth = 6;
+            CaptionHeight = 32;
+            ControlBoxOffset = new Point(4, 4);
+            CloseBoxSize = MaxBoxSize = MinBoxSize = RestoreBoxSize = new Size(25, 25);
             CaptionIconLeftMargin = 2;
             CaptionIconSize = new Size(16, 16);
             CaptionTextLeftMargin = 2;

@@ -19,9 +19,9 @@ namespace TORREBEX.Core.ThemeForm.Theme
             AutoDrawButtonImage = false;
             // The caption and border are both plain white, so only CaptionTitleColor and the fore
             // colours below set the title bar apart from its frame.
-            ActiveCaptionColor = Color.White;
-            ActiveBorderColor = Color.White;
-            RoundStyle = RoundStyle.None;
+            CaptionGradientTopColor = CaptionGradientBottomColor = Color.White;
+            BorderColor = Color.White;
+            CornerStyle = RoundStyle.None;
 
             CaptionTitleColor = Color.FromArgb(0, 144, 198);
             BlendBackColor = Color.White;

@@ -17,14 +17,15 @@ namespace TORREBEX.Core.ThemeForm.Theme
             ActiveButtonLocation = new Point(6, 9);
             ActiveButtonSpace = 2;
 
-            MinButtonSize = MaxButtonSize = RestoreButtonSize = new Size(32, 18);
+            MinBoxSize = MaxBoxSize = RestoreBoxSize = new Size(32, 18);
 
-            // The border colour is derived from the caption colour, so ActiveCaptionColor must be
-            // set before it, and changing the caption colour changes the border too.
+            // The border colour is derived from the caption colour, so the caption colour must be
+            // set before it. It is a one-time copy: changing the caption colour later leaves the
+            // border as it is.
             MinBoxOffset = 4;
-            ActiveCaptionColor = Color.LightSlateGray;
-            ActiveBorderColor = ColorHelper.GetLighterColor(ActiveCaptionColor, 40);
-            RoundStyle = RoundStyle.None;
+            CaptionGradientTopColor = CaptionGradientBottomColor = Color.LightSlateGray;
+            BorderColor = ColorHelper.GetLighterColor(CaptionGradientTopColor, 40);
+            CornerStyle = RoundStyle.None;
 
             CaptionTitleColor = Color.Black;
             // An alpha of 200 out of 255 makes this white blend colour about 78% opaque.

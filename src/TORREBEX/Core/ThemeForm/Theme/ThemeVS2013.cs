@@ -14,17 +14,17 @@ namespace TORREBEX.Core.ThemeForm.Theme
             BorderWidth = 1;
             CaptionHeight = 38;
 
-            MinButtonSize = MaxButtonSize = RestoreButtonSize = new Size(34, 27);
+            MinBoxSize = MaxBoxSize = RestoreBoxSize = new Size(34, 27);
             ActiveButtonSize = new Size(22, 22);
             ActiveButtonLocation = new Point(1, 1);
             ActiveButtonSpace = 1;
 
             MinBoxOffset = 6;
             AutoDrawButtonImage = false;
-            // The caption and border always share one colour here, through a single chained
+            // The caption and border start with one colour here, through a single chained
             // assignment.
-            ActiveCaptionColor = ActiveBorderColor = Color.FromArgb(214, 219, 233);
-            RoundStyle = RoundStyle.None;
+            CaptionGradientTopColor = CaptionGradientBottomColor = BorderColor = Color.FromArgb(214, 219, 233);
+            CornerStyle = RoundStyle.None;
 
             CaptionTitleColor = Color.FromArgb(0, 0, 0);
             FixBorderThickness = false;
@@ -34,8 +34,8 @@ namespace TORREBEX.Core.ThemeForm.Theme
             // Close, maximise and minimise then hold one shared table instance, so editing its
             // entries changes all three. The copy to max and min must stay after this line, or
             // they keep their previous tables.
-            closeBoxColorTable = ButtonColorTable.GetColorTableVs2013Theme();
-            maxBoxColorTable = minBoxColorTable = closeBoxColorTable;
+            CloseBoxColorTable = ButtonColorTable.GetColorTableVs2013Theme();
+            MaxRestoreBoxColorTable = MinBoxColorTable = CloseBoxColorTable;
         }
     }
 }
