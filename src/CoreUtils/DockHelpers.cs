@@ -130,6 +130,10 @@ namespace CoreUtils {
             return c;
         }
 
+        internal static bool IsAutoHide(DockState e) {
+            return e == DockState.DockLeftAutoHide || e == DockState.DockRightAutoHide || e == DockState.DockTopAutoHide || e == DockState.DockBottomAutoHide;
+        }
+
         //get settings from app.config
         internal static string ReadConfigValue(string e) {
             try {

@@ -2412,6 +2412,20 @@ namespace DockingUi
       base.OnLayout(e);
     }
 
+    /// <summary>
+    /// Drops the cached visible tabs and the hover and press state before the panes are rebuilt
+    /// by a layout reload or a tile.
+    /// </summary>
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    internal void ClearContents()
+    {
+      this.SetVisibleTabs(new System.Collections.Generic.List<HostedForm.DockPaneTab>());
+      this.hoveredTab = (HostedForm.DockPaneTab) null;
+      this.lastHoveredTabRect = System.Drawing.Rectangle.Empty;
+      this.pressedCloseContent = (TORREBEX.Core.IDockContent) null;
+      this.toolTipTabIndex = -1;
+    }
+
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     internal void DisposeFullScreenTip()
     {
@@ -2442,8 +2456,8 @@ namespace DockingUi
       }
       if (overflowHeight < buttonHeight)
       {
-        overflowHeight *= buttonHeight / overflowHeight;
-        fullScreenHeight = buttonHeight;
+        overflowWidth *= buttonHeight / overflowHeight;
+        overflowHeight = buttonHeight;
       }
       System.Drawing.Size fullScreenSize = new System.Drawing.Size(fullScreenWidth, fullScreenHeight);
       System.Drawing.Size overflowSize = new System.Drawing.Size(overflowWidth, overflowHeight);

@@ -21,34 +21,34 @@ namespace SkinPresets
         private static DockPaneTheme CreateVisualStudio2005Theme()
         {
             DockPaneTheme theme = new DockPaneTheme();
-            theme.AutoHideStripSkin.GetDockStripGradient().StartColor = SystemColors.ControlLight;
-            theme.AutoHideStripSkin.GetDockStripGradient().EndColor = SystemColors.ControlLight;
-            theme.AutoHideStripSkin.GetTabGradient().TextColor = SystemColors.ControlDarkDark;
-            theme.DockPaneStripSkin.GetDocumentGradient().GetDockStripGradient().StartColor = Color.FromArgb(224, 34, 34);
-            theme.DockPaneStripSkin.GetDocumentGradient().GetDockStripGradient().EndColor = Color.FromArgb(224, 34, 34);
-            theme.DockPaneStripSkin.GetDocumentGradient().GetActiveTabGradient().StartColor = SystemColors.ControlLightLight;
-            theme.DockPaneStripSkin.GetDocumentGradient().GetActiveTabGradient().EndColor = SystemColors.ControlLightLight;
-            theme.DockPaneStripSkin.GetDocumentGradient().GetActiveTabGradient().TextColor = Color.FromArgb(51, 51, 51);
-            theme.DockPaneStripSkin.GetDocumentGradient().GetInactiveTabGradient().StartColor = Color.Pink;
-            theme.DockPaneStripSkin.GetDocumentGradient().GetInactiveTabGradient().EndColor = Color.Pink;
-            theme.DockPaneStripSkin.GetDocumentGradient().GetInactiveTabGradient().TextColor = Color.FromArgb(115, 115, 115);
-            theme.DockPaneStripSkin.GetToolWindowGradient().GetDockStripGradient().StartColor = SystemColors.ControlLight;
-            theme.DockPaneStripSkin.GetToolWindowGradient().GetDockStripGradient().EndColor = SystemColors.ControlLight;
-            theme.DockPaneStripSkin.GetToolWindowGradient().GetActiveTabGradient().StartColor = SystemColors.Control;
-            theme.DockPaneStripSkin.GetToolWindowGradient().GetActiveTabGradient().EndColor = SystemColors.Control;
-            theme.DockPaneStripSkin.GetToolWindowGradient().GetInactiveTabGradient().StartColor = Color.Transparent;
-            theme.DockPaneStripSkin.GetToolWindowGradient().GetInactiveTabGradient().EndColor = Color.Transparent;
-            theme.DockPaneStripSkin.GetToolWindowGradient().GetInactiveTabGradient().TextColor = SystemColors.ControlDarkDark;
-            theme.DockPaneStripSkin.GetToolWindowGradient().GetActiveCaptionGradient().StartColor = SystemColors.GradientActiveCaption;
-            theme.DockPaneStripSkin.GetToolWindowGradient().GetActiveCaptionGradient().EndColor = SystemColors.ActiveCaption;
+            theme.AutoHideStripSkin.DockStripGradient().StartColor = SystemColors.ControlLight;
+            theme.AutoHideStripSkin.DockStripGradient().EndColor = SystemColors.ControlLight;
+            theme.AutoHideStripSkin.TabGradient().TextColor = SystemColors.ControlDarkDark;
+            theme.DockPaneStripSkin.DocumentGradient().DockStripGradient().StartColor = Color.FromArgb(224, 34, 34);
+            theme.DockPaneStripSkin.DocumentGradient().DockStripGradient().EndColor = Color.FromArgb(224, 34, 34);
+            theme.DockPaneStripSkin.DocumentGradient().ActiveTabGradient().StartColor = SystemColors.ControlLightLight;
+            theme.DockPaneStripSkin.DocumentGradient().ActiveTabGradient().EndColor = SystemColors.ControlLightLight;
+            theme.DockPaneStripSkin.DocumentGradient().ActiveTabGradient().TextColor = Color.FromArgb(51, 51, 51);
+            theme.DockPaneStripSkin.DocumentGradient().InactiveTabGradient().StartColor = Color.Pink;
+            theme.DockPaneStripSkin.DocumentGradient().InactiveTabGradient().EndColor = Color.Pink;
+            theme.DockPaneStripSkin.DocumentGradient().InactiveTabGradient().TextColor = Color.FromArgb(115, 115, 115);
+            theme.DockPaneStripSkin.ToolWindowGradient().DockStripGradient().StartColor = SystemColors.ControlLight;
+            theme.DockPaneStripSkin.ToolWindowGradient().DockStripGradient().EndColor = SystemColors.ControlLight;
+            theme.DockPaneStripSkin.ToolWindowGradient().ActiveTabGradient().StartColor = SystemColors.Control;
+            theme.DockPaneStripSkin.ToolWindowGradient().ActiveTabGradient().EndColor = SystemColors.Control;
+            theme.DockPaneStripSkin.ToolWindowGradient().InactiveTabGradient().StartColor = Color.Transparent;
+            theme.DockPaneStripSkin.ToolWindowGradient().InactiveTabGradient().EndColor = Color.Transparent;
+            theme.DockPaneStripSkin.ToolWindowGradient().InactiveTabGradient().TextColor = SystemColors.ControlDarkDark;
+            theme.DockPaneStripSkin.ToolWindowGradient().ActiveCaptionGradient().StartColor = SystemColors.GradientActiveCaption;
+            theme.DockPaneStripSkin.ToolWindowGradient().ActiveCaptionGradient().EndColor = SystemColors.ActiveCaption;
             // Caption gradients run top to bottom from GradientActiveCaption to ActiveCaption.
-            theme.DockPaneStripSkin.GetToolWindowGradient().GetActiveCaptionGradient().SetLinearGradientMode(LinearGradientMode.Vertical);
-            theme.DockPaneStripSkin.GetToolWindowGradient().GetActiveCaptionGradient().TextColor = Color.FromArgb(51, 51, 51);
-            theme.DockPaneStripSkin.GetToolWindowGradient().GetInactiveCaptionGradient().StartColor = SystemColors.GradientInactiveCaption;
-            theme.DockPaneStripSkin.GetToolWindowGradient().GetInactiveCaptionGradient().EndColor = SystemColors.InactiveCaption;
+            theme.DockPaneStripSkin.ToolWindowGradient().ActiveCaptionGradient().SetGradientMode(LinearGradientMode.Vertical);
+            theme.DockPaneStripSkin.ToolWindowGradient().ActiveCaptionGradient().TextColor = Color.FromArgb(51, 51, 51);
+            theme.DockPaneStripSkin.ToolWindowGradient().InactiveCaptionGradient().StartColor = SystemColors.GradientInactiveCaption;
+            theme.DockPaneStripSkin.ToolWindowGradient().InactiveCaptionGradient().EndColor = SystemColors.InactiveCaption;
             // Same vertical top-to-bottom direction for the inactive caption.
-            theme.DockPaneStripSkin.GetToolWindowGradient().GetInactiveCaptionGradient().SetLinearGradientMode(LinearGradientMode.Vertical);
-            theme.DockPaneStripSkin.GetToolWindowGradient().GetInactiveCaptionGradient().TextColor = Color.FromArgb(115, 115, 115);
+            theme.DockPaneStripSkin.ToolWindowGradient().InactiveCaptionGradient().SetGradientMode(LinearGradientMode.Vertical);
+            theme.DockPaneStripSkin.ToolWindowGradient().InactiveCaptionGradient().TextColor = Color.FromArgb(115, 115, 115);
             return theme;
         }
     }

@@ -697,15 +697,15 @@ namespace TORREBEX.Core
                     // touches a disposed control.
                     foreach (var item in DockPanel.Panes)
                     {
-                        if (item.GetHostControl() is DockLayouts.HostedForm)
+                        if (item.TabStripControl() is DockingUi.HostedForm)
                         {
-                            if (item.GetHostControl() != null && !item.GetHostControl().Disposing && !item.GetHostControl().IsDisposed)
+                            if (item.TabStripControl() != null && !item.TabStripControl().Disposing && !item.TabStripControl().IsDisposed)
                             {
-                                var istripClose = item.GetHostControl() as DockLayouts.HostedForm;
+                                var istripClose = item.TabStripControl() as DockingUi.HostedForm;
                                 if (istripClose != null)
                                     if (!istripClose.IsDisposed)
-                                        if (istripClose.GetCloseMenuStrip().Visible)
-                                            istripClose.GetCloseMenuStrip().Visible = false;
+                                        if (istripClose.OverflowMenu().Visible)
+                                            istripClose.OverflowMenu().Visible = false;
                             }
                         }
                     }

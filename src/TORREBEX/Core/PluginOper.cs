@@ -948,7 +948,7 @@ namespace TORREBEX.Core
                     if (!File.Exists(path)) return;
                     if (panel.Panes.Count > 0)
                     {
-                        DockLayouts.HostedForm lastPane = panel.Panes[0].GetActivatedPane() as DockLayouts.HostedForm;
+                        DockingUi.HostedForm lastPane = panel.Panes[0].TabStripControl() as DockingUi.HostedForm;
                         if (lastPane != null && !lastPane.IsDisposed) lastPane.ClearContents();
                     }
                     // Layout is suspended while every panel is closed and the saved ones are
@@ -1174,7 +1174,7 @@ namespace TORREBEX.Core
                 {
                     foreach (DockPane pane in panel.Panes)
                     {
-                        DockLayouts.HostedForm lastPane = pane.GetActivatedPane() as DockLayouts.HostedForm;
+                        DockingUi.HostedForm lastPane = pane.TabStripControl() as DockingUi.HostedForm;
                         if (lastPane != null && !lastPane.IsDisposed) lastPane.ClearContents();
                     }
                     // With a reference ID, only that panel's pane is docked to the given
@@ -1243,7 +1243,7 @@ namespace TORREBEX.Core
                                     {
                                         var dockContent = content.DockHandler;
                                         if (dockContent.IsFloat &&
-                                            dockContent.IsBlockPaneContent == false &&
+                                            dockContent.IsReadyToClose() == false &&
                                             dockContent.IsHidden == false &&
                                             dockContent.Form.Disposing == false &&
                                             dockContent.Form.IsDisposed == false)

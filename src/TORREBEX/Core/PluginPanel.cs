@@ -286,7 +286,7 @@ namespace TORREBEX.Core
                     // The full-screen button sits in each pane's tab strip, so the strips must lay
                     // out again to add or remove it.
                     foreach (DockPane pane in Panes)
-                        pane.DockPaneTabStrip.PerformLayout();
+                        pane.TabStripControl().PerformLayout();
                 }
             }
         }
@@ -511,7 +511,7 @@ namespace TORREBEX.Core
                 // Button visibility changes the tab strip layout, so each pane's strip is laid out
                 // again.
                 foreach (DockPane pane in Panes)
-                    pane.DockPaneTabStrip.PerformLayout();
+                    pane.TabStripControl().PerformLayout();
             }
         }
 

@@ -1,0 +1,231 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Drawing;
+using System.Linq;
+
+namespace TORREBEX.Core
+{
+    /// <summary>
+    /// 窗格在容器中的位置：从前一个窗格的某一侧按比例分割出来
+    /// </summary>
+    public sealed class NestedDockingStatus
+    {
+        internal NestedDockingStatus()
+        {
+            Alignment = DockAlignment.None;
+            Proportion = 0.5;
+        }
+
+        /// <summary>
+        /// 被分割的窗格，为null时占满容器
+        /// </summary>
+        public DockPane PreviousPane { get; internal set; }
+
+        /// <summary>
+        /// 本窗格位于前一个窗格的哪一侧
+        /// </summary>
+        public DockAlignment Alignment { get; internal set; }
+
+        /// <summary>
+        /// 本窗格占分割区域的比例
+        /// </summary>
+        public double Proportion { get; internal set; }
+
+        /// <summary>
+        /// 最近一次布局时本窗格与前一窗格合计的区域，拖动分割条时的范围
+        /// </summary>
+        internal Rectangle LogicalBounds { get; set; }
+
+        /// <summary>
+        /// 最近一次布局时的分割条位置
+        /// </summary>
+        internal Rectangle SplitterBounds { get; set; }
+    }
+
+    /// <summary>
+    /// 容器中的所有窗格，按分割的先后排列
+    /// </summary>
+    public class NestedPaneCollection : ReadOnlyCollection<DockPane>
+    {
+        private readonly INestedPanesContainer container;
+        private readonly VisibleNestedPaneCollection visibleNestedPanes;
+
+        internal NestedPaneCollection(INestedPanesContainer container)
+            : base(new List<DockPane>())
+        {
+            this.container = container;
+            visibleNestedPanes = new VisibleNestedPaneCollection(this);
+        }
+
+        public INestedPanesContainer Container
+        {
+            get { return container; }
+        }
+
+        public VisibleNestedPaneCollection VisibleNestedPanes
+        {
+            get { return visibleNestedPanes; }
+        }
+
+        /// <summary>
+        /// 加入窗格：previousPane为null时接在最后一个窗格的默认一侧
+        /// </summary>
+        internal void Add(DockPane pane, DockPane previousPane, DockAlignment alignment, double proportion)
+        {
+            if (previousPane == null && Count > 0)
+            {
+                previousPane = Items[Count - 1];
+                alignment = DefaultAlignment(container.DockState);
+            }
+            pane.NestedDockingStatus.PreviousPane = previousPane;
+            pane.NestedDockingStatus.Alignment = previousPane == null ? DockAlignment.None : alignment;
+            pane.NestedDockingStatus.Proportion = proportion;
+            Items.Add(pane);
+        }
+
+        /// <summary>
+        /// 左右两侧的窗格上下排列，其余左右排列
+        /// </summary>
+        private static DockAlignment DefaultAlignment(DockState state)
+        {
+            return state == DockState.DockLeft || state == DockState.DockRight ? DockAlignment.Bottom : DockAlignment.Right;
+        }
+
+        /// <summary>
+        /// 移除窗格：从它分割出来的窗格改为从它的前一个窗格分割；
+        /// 它占满容器时，第一个从它分割的窗格改为占满容器。
+        /// </summary>
+        internal void Remove(DockPane pane)
+        {
+            if (!Items.Remove(pane))
+                return;
+            DockPane previous = pane.NestedDockingStatus.PreviousPane;
+            DockPane newRoot = null;
+            foreach (DockPane child in Items.Where(p => p.NestedDockingStatus.PreviousPane == pane))
+            {
+                if (previous == null && newRoot == null)
+                {
+                    newRoot = child;
+                    child.NestedDockingStatus.PreviousPane = null;
+                    child.NestedDockingStatus.Alignment = DockAlignment.None;
+                }
+                else
+                    child.NestedDockingStatus.PreviousPane = previous ?? newRoot;
+            }
+            if (newRoot != null)
+            {
+                // 新的占满窗格移到最前，布局时先于其他窗格
+                Items.Remove(newRoot);
+                Items.Insert(0, newRoot);
+            }
+            pane.NestedDockingStatus.PreviousPane = null;
+        }
+    }
+
+    /// <summary>
+    /// 容器中正在显示的窗格（不含隐藏和自动隐藏的窗格），并计算各自的位置
+    /// </summary>
+    public class VisibleNestedPaneCollection : IEnumerable<DockPane>
+    {
+        private readonly NestedPaneCollection nestedPanes;
+
+        internal VisibleNestedPaneCollection(NestedPaneCollection nestedPanes)
+        {
+            this.nestedPanes = nestedPanes;
+        }
+
+        private IEnumerable<DockPane> Panes
+        {
+            get { return nestedPanes.Where(p => !p.IsHidden && !p.IsAutoHide); }
+        }
+
+        public int Count
+        {
+            get { return Panes.Count(); }
+        }
+
+        public DockPane this[int index]
+        {
+            get { return Panes.ElementAt(index); }
+        }
+
+        /// <summary>
+        /// 按分割关系计算每个窗格和分割条的位置
+        /// </summary>
+        internal void CalculateBounds(Rectangle area, int splitterWidth)
+        {
+            List<DockPane> visible = Panes.ToList();
+            Dictionary<DockPane, Rectangle> bounds = new Dictionary<DockPane, Rectangle>();
+            foreach (DockPane pane in visible)
+            {
+                NestedDockingStatus status = pane.NestedDockingStatus;
+                DockPane previous = status.PreviousPane;
+                while (previous != null && !bounds.ContainsKey(previous))
+                    previous = previous.NestedDockingStatus.PreviousPane;
+                if (previous == null && bounds.Count > 0)
+                    previous = visible[0];
+                if (previous == null)
+                {
+                    bounds[pane] = area;
+                    status.LogicalBounds = area;
+                    status.SplitterBounds = Rectangle.Empty;
+                    continue;
+                }
+
+                Rectangle all = bounds[previous];
+                Rectangle rest = all, own = all, splitter = all;
+                bool vertical = status.Alignment == DockAlignment.Left || status.Alignment == DockAlignment.Right || status.Alignment == DockAlignment.None;
+                int total = (vertical ? all.Width : all.Height) - splitterWidth;
+                int size = total < 0 ? 0 : (int)(total * status.Proportion);
+                if (vertical)
+                {
+                    own.Width = size;
+                    splitter.Width = splitterWidth;
+                    rest.Width = total - size;
+                    if (status.Alignment == DockAlignment.Left)
+                    {
+                        splitter.X = own.Right;
+                        rest.X = splitter.Right;
+                    }
+                    else
+                    {
+                        splitter.X = rest.Right;
+                        own.X = splitter.Right;
+                    }
+                }
+                else
+                {
+                    own.Height = size;
+                    splitter.Height = splitterWidth;
+                    rest.Height = total - size;
+                    if (status.Alignment == DockAlignment.Top)
+                    {
+                        splitter.Y = own.Bottom;
+                        rest.Y = splitter.Bottom;
+                    }
+                    else
+                    {
+                        splitter.Y = rest.Bottom;
+                        own.Y = splitter.Bottom;
+                    }
+                }
+                bounds[previous] = rest;
+                bounds[pane] = own;
+                status.LogicalBounds = all;
+                status.SplitterBounds = splitter;
+            }
+            foreach (KeyValuePair<DockPane, Rectangle> item in bounds)
+                item.Key.SetNestedBounds(item.Value);
+        }
+
+        public IEnumerator<DockPane> GetEnumerator()
+        {
+            return Panes.GetEnumerator();
+        }
+
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
+        }
+    }
+}
