@@ -23,18 +23,31 @@ namespace TORREBEX.Core.Tests
         private static void Start()
         {
             ManualResetEvent ready = new ManualResetEvent(false);
+            bool stop = false;
             Thread thread = new Thread(() =>
             {
                 host = new Form { Width = 1000, Height = 700, Text = "host" };
                 panel = new PluginPanel { Dock = DockStyle.Fill };
                 host.Controls.Add(panel);
-                host.Shown += (s, e) => ready.Set();
-                Application.Run(host);
+                host.Show();
+                ready.Set();
+                // 自己的消息循环：结束时不关闭窗体（Application.Run结束时会释放面板）
+                while (!stop)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(5);
+                }
             });
             thread.SetApartmentState(ApartmentState.STA);
             thread.IsBackground = true;
             thread.Start();
             ready.WaitOne();
+            // 卸载测试程序域之前先让窗体线程正常结束
+            AppDomain.CurrentDomain.DomainUnload += (s, e) =>
+            {
+                stop = true;
+                thread.Join(5000);
+            };
         }
 
         /// <summary>
