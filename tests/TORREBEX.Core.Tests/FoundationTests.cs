@@ -177,28 +177,31 @@ namespace TORREBEX.Core.Tests
         [Fact]
         public void DockAreasEditor_PicksAreas()
         {
-            var editor = new DesignEditors.DockAreasEditor();
-            var service = new EditorService();
-            Assert.Equal(UITypeEditorEditStyle.DropDown, editor.GetEditStyle(null));
-
-            service.Edit = picker =>
+            UiThread.Run(() =>
             {
-                DockAreas shown = Checked(picker);
-                picker.Controls.OfType<CheckBox>().First(c => c.Dock == DockStyle.Right).Checked = true;
-                picker.Controls.OfType<CheckBox>().First(c => c.Dock == DockStyle.Left).Checked = false;
-                return shown;
-            };
-            object picked = editor.EditValue(null, service, DockAreas.DockLeft | DockAreas.DockTop | DockAreas.Float);
-            Assert.Equal(DockAreas.DockLeft | DockAreas.DockTop | DockAreas.Float, service.Shown);
-            Assert.Equal(DockAreas.DockRight | DockAreas.DockTop | DockAreas.Float, picked);
+                var editor = new DesignEditors.DockAreasEditor();
+                var service = new EditorService();
+                Assert.Equal(UITypeEditorEditStyle.DropDown, editor.GetEditStyle(null));
 
-            // 全部取消时返回原值
-            service.Edit = picker =>
-            {
-                foreach (CheckBox c in picker.Controls) c.Checked = false;
-                return Checked(picker);
-            };
-            Assert.Equal(DockAreas.Document, editor.EditValue(null, service, DockAreas.Document));
+                service.Edit = picker =>
+                {
+                    DockAreas shown = Checked(picker);
+                    picker.Controls.OfType<CheckBox>().First(c => c.Dock == DockStyle.Right).Checked = true;
+                    picker.Controls.OfType<CheckBox>().First(c => c.Dock == DockStyle.Left).Checked = false;
+                    return shown;
+                };
+                object picked = editor.EditValue(null, service, DockAreas.DockLeft | DockAreas.DockTop | DockAreas.Float);
+                Assert.Equal(DockAreas.DockLeft | DockAreas.DockTop | DockAreas.Float, service.Shown);
+                Assert.Equal(DockAreas.DockRight | DockAreas.DockTop | DockAreas.Float, picked);
+
+                // 全部取消时返回原值
+                service.Edit = picker =>
+                {
+                    foreach (CheckBox c in picker.Controls) c.Checked = false;
+                    return Checked(picker);
+                };
+                Assert.Equal(DockAreas.Document, editor.EditValue(null, service, DockAreas.Document));
+            });
         }
     }
 }

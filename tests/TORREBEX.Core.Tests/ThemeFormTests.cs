@@ -42,69 +42,81 @@ namespace TORREBEX.Core.Tests
         [Fact]
         public void ControlBoxes_EachClickDoesItsJob()
         {
-            var form = NewForm();
-            bool closing = false;
-            form.FormClosing += (s, e) => closing = true;
+            UiThread.Run(() =>
+            {
+                var form = NewForm();
+                bool closing = false;
+                form.FormClosing += (s, e) => closing = true;
 
-            form.ClickAt(form.GetMinBoxBounds());
-            Assert.Equal(FormWindowState.Minimized, form.WindowState);
-            form.WindowState = FormWindowState.Normal;
+                form.ClickAt(form.GetMinBoxBounds());
+                Assert.Equal(FormWindowState.Minimized, form.WindowState);
+                form.WindowState = FormWindowState.Normal;
 
-            // 最大化后同一位置是还原按钮：隐藏的最大化按钮不再响应
-            form.ClickAt(form.GetMaxBoxBounds());
-            Assert.Equal(FormWindowState.Maximized, form.WindowState);
-            form.ClickAt(form.GetMaxBoxBounds());
-            Assert.Equal(FormWindowState.Normal, form.WindowState);
+                // 最大化后同一位置是还原按钮：隐藏的最大化按钮不再响应
+                form.ClickAt(form.GetMaxBoxBounds());
+                Assert.Equal(FormWindowState.Maximized, form.WindowState);
+                form.ClickAt(form.GetMaxBoxBounds());
+                Assert.Equal(FormWindowState.Normal, form.WindowState);
 
-            form.ClickAt(form.GetCloseBoxBounds());
-            Assert.True(closing);
-            Assert.True(form.IsDisposed);
+                form.ClickAt(form.GetCloseBoxBounds());
+                Assert.True(closing);
+                Assert.True(form.IsDisposed);
+            });
         }
 
         [Fact]
         public void LockBox_OneClickTogglesOnce()
         {
-            var form = NewForm();
+            UiThread.Run(() =>
+            {
+                var form = NewForm();
 
-            form.ClickAt(form.GetLockBoxBounds());
-            Assert.True(form.LockFloatWindowPlugin);
-            form.ClickAt(form.GetLockBoxBounds());
-            Assert.False(form.LockFloatWindowPlugin);
-            form.Dispose();
+                form.ClickAt(form.GetLockBoxBounds());
+                Assert.True(form.LockFloatWindowPlugin);
+                form.ClickAt(form.GetLockBoxBounds());
+                Assert.False(form.LockFloatWindowPlugin);
+                form.Dispose();
+            });
         }
 
         [Fact]
         public void ThemeBoxSizes_PlaceTheBoxes()
         {
-            var form = NewForm(new ThemeVS2013());
-            int width = form.ClientSize.Width;
+            UiThread.Run(() =>
+            {
+                var form = NewForm(new ThemeVS2013());
+                int width = form.ClientSize.Width;
 
-            // 关闭25x25，最小化/最大化34x27，间距6，偏移(4,4)
-            Assert.Equal(new Rectangle(width - 4 - 25, 4, 25, 25), form.GetCloseBoxBounds());
-            Assert.Equal(new Rectangle(width - 29 - 6 - 34, 4, 34, 27), form.GetMaxBoxBounds());
-            Assert.Equal(new Rectangle(width - 69 - 6 - 34, 4, 34, 27), form.GetMinBoxBounds());
-            Assert.Equal(new Rectangle(width - 109 - 6 - 34, 4, 34, 27), form.GetLockBoxBounds());
+                // 关闭25x25，最小化/最大化34x27，间距6，偏移(4,4)
+                Assert.Equal(new Rectangle(width - 4 - 25, 4, 25, 25), form.GetCloseBoxBounds());
+                Assert.Equal(new Rectangle(width - 29 - 6 - 34, 4, 34, 27), form.GetMaxBoxBounds());
+                Assert.Equal(new Rectangle(width - 69 - 6 - 34, 4, 34, 27), form.GetMinBoxBounds());
+                Assert.Equal(new Rectangle(width - 109 - 6 - 34, 4, 34, 27), form.GetLockBoxBounds());
 
-            form.MinimizeBox = false;
-            form.ClickAt(new Rectangle(width - 69 - 6 - 34, 4, 34, 27));
-            Assert.Equal(FormWindowState.Normal, form.WindowState);
-            form.Dispose();
+                form.MinimizeBox = false;
+                form.ClickAt(new Rectangle(width - 69 - 6 - 34, 4, 34, 27));
+                Assert.Equal(FormWindowState.Normal, form.WindowState);
+                form.Dispose();
+            });
         }
 
         [Fact]
         public void ChangingTheme_RepaintsCaptionAndBorder()
         {
-            var form = NewForm();
-            using (Bitmap before = form.Render())
-                Assert.Equal(new ThemeBase().CaptionGradientTopColor.ToArgb(), before.GetPixel(200, 16).ToArgb());
-
-            form.XTheme = new ThemeNew();
-            using (Bitmap after = form.Render())
+            UiThread.Run(() =>
             {
-                Assert.Equal(Color.LightSlateGray.ToArgb(), after.GetPixel(200, 18).ToArgb());
-                Assert.Equal(new ThemeNew().BorderColor.ToArgb(), after.GetPixel(0, 150).ToArgb());
-            }
-            form.Dispose();
+                var form = NewForm();
+                using (Bitmap before = form.Render())
+                    Assert.Equal(new ThemeBase().CaptionGradientTopColor.ToArgb(), before.GetPixel(200, 16).ToArgb());
+
+                form.XTheme = new ThemeNew();
+                using (Bitmap after = form.Render())
+                {
+                    Assert.Equal(Color.LightSlateGray.ToArgb(), after.GetPixel(200, 18).ToArgb());
+                    Assert.Equal(new ThemeNew().BorderColor.ToArgb(), after.GetPixel(0, 150).ToArgb());
+                }
+                form.Dispose();
+            });
         }
     }
 }

@@ -5,6 +5,8 @@ using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
 
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace TORREBEX.Core.Tests
 {
     /// <summary>
@@ -48,6 +50,14 @@ namespace TORREBEX.Core.Tests
                 stop = true;
                 thread.Join(5000);
             };
+        }
+
+        /// <summary>
+        /// 在窗体线程上运行（libgdiplus不能在多个线程上同时使用）
+        /// </summary>
+        public static void Run(Action test)
+        {
+            Run(panel => test());
         }
 
         /// <summary>
