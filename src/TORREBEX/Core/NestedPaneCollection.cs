@@ -92,33 +92,32 @@ namespace TORREBEX.Core
         }
 
         /// <summary>
-        /// 移除窗格：从它分割出来的窗格改为从它的前一个窗格分割；
-        /// 它占满容器时，第一个从它分割的窗格改为占满容器。
+        /// 移除窗格：第一个从它分割出来的窗格接替它的位置（前一个窗格、方向和比例），
+        /// 其余从它分割出来的窗格改为从接替者分割
         /// </summary>
         internal void Remove(DockPane pane)
         {
-            if (!Items.Remove(pane))
+            int index = Items.IndexOf(pane);
+            if (index < 0)
                 return;
-            DockPane previous = pane.NestedDockingStatus.PreviousPane;
-            DockPane newRoot = null;
-            foreach (DockPane child in Items.Where(p => p.NestedDockingStatus.PreviousPane == pane))
+            Items.RemoveAt(index);
+            NestedDockingStatus status = pane.NestedDockingStatus;
+            DockPane heir = null;
+            foreach (DockPane child in Items.Where(p => p.NestedDockingStatus.PreviousPane == pane).ToList())
             {
-                if (previous == null && newRoot == null)
+                if (heir == null)
                 {
-                    newRoot = child;
-                    child.NestedDockingStatus.PreviousPane = null;
-                    child.NestedDockingStatus.Alignment = DockAlignment.None;
+                    heir = child;
+                    child.NestedDockingStatus.PreviousPane = status.PreviousPane;
+                    child.NestedDockingStatus.Alignment = status.Alignment;
+                    child.NestedDockingStatus.Proportion = status.Proportion;
+                    Items.Remove(child);
+                    Items.Insert(index, child);
                 }
                 else
-                    child.NestedDockingStatus.PreviousPane = previous ?? newRoot;
+                    child.NestedDockingStatus.PreviousPane = heir;
             }
-            if (newRoot != null)
-            {
-                // 新的占满窗格移到最前，布局时先于其他窗格
-                Items.Remove(newRoot);
-                Items.Insert(0, newRoot);
-            }
-            pane.NestedDockingStatus.PreviousPane = null;
+            status.PreviousPane = null;
         }
     }
 
