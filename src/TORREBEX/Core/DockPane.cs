@@ -151,7 +151,11 @@ namespace TORREBEX.Core
                     dockState = value;
                 foreach (IDockContent content in contents.ToList())
                     content.DockHandler.SetDockState(value);
+                // 不再自动隐藏时收回滑出的窗口
+                if (!IsAutoHide && dockPanel.ActiveAutoHideContent != null && contents.Contains(dockPanel.ActiveAutoHideContent))
+                    dockPanel.ActiveAutoHideContent = null;
                 tabStrip.RefreshChanges();
+                dockPanel.RefreshAutoHideStrip();
                 dockPanel.PerformLayout();
             }
         }
@@ -340,7 +344,9 @@ namespace TORREBEX.Core
             PerformLayout();
             if (container != null)
                 ((Control)container).PerformLayout();
-            // 四边的停靠窗口随窗格的有无显示或隐藏
+            // 四边的停靠窗口随窗格的有无显示或隐藏，自动隐藏标签随内容更新
+            if (IsAutoHide)
+                dockPanel.RefreshAutoHideStrip();
             dockPanel.PerformLayout();
         }
 

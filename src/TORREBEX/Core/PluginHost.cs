@@ -49,6 +49,15 @@ namespace TORREBEX.Core
             pane.PerformLayout();
         }
 
+        /// <summary>
+        /// 焦点离开时收回
+        /// </summary>
+        protected override void OnLeave(System.EventArgs e)
+        {
+            base.OnLeave(e);
+            dockPanel.ActiveAutoHideContent = null;
+        }
+
         protected override void OnLayout(LayoutEventArgs levent)
         {
             if (pane != null && pane.Parent == this)
