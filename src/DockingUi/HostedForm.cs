@@ -791,6 +791,11 @@ namespace DockingUi
     {
       if (disposing)
       {
+        // The panel outlives its strips, so the panel events subscribed in the constructor are
+        // released here; a disposed strip must not answer a full-screen request.
+        this.DockPane.DockPanel.OutsideClicked -= new System.EventHandler<System.EventArgs>(this.DockPanel_OutsideClicked);
+        this.DockPane.DockPanel.CancelFullScreenRequested -= new System.EventHandler<System.EventArgs>(this.DockPanel_CancelFullScreenRequested);
+        this.DockPane.DockPanel.FullScreenRequested -= new System.EventHandler<System.EventArgs>(this.DockPanel_FullScreenRequested);
         // Disposes the tooltip and overflow menu held by the container. The bold font is owned
         // here and disposed too; the skin's TabFont is not.
         this.ComponentContainer().Dispose();

@@ -213,6 +213,15 @@ namespace TORREBEX.Core
             OnDockStateChanged(EventArgs.Empty);
         }
 
+        /// <summary>
+        /// 把面板的消息（0x500单击，0x501快捷键）交给窗体的消息处理
+        /// </summary>
+        internal void SendPanelMessage(int msg, int wParam)
+        {
+            Message m = Message.Create(IsHandleCreated ? Handle : IntPtr.Zero, msg, (IntPtr)wParam, IntPtr.Zero);
+            WndProc(ref m);
+        }
+
         void IDockContent.OnActivated(EventArgs e)
         {
             OnActivated(e);

@@ -63,15 +63,98 @@ namespace TORREBEX.Core
             OnRefreshChanges();
         }
 
+        /// <summary>
+        /// 按下鼠标：先看是否按在标签的关闭按钮上；右键显示标签菜单；左键激活标签并准备拖动
+        /// </summary>
         protected override void OnMouseDown(MouseEventArgs e)
         {
             base.OnMouseDown(e);
+            DockPane.DockPanel.SetTabClosing(false);
+            DockingUi.HostedForm hosted = this as DockingUi.HostedForm;
+            if (e.Button == MouseButtons.Left && hosted != null && hosted.TryPressCloseButton(PointToScreen(e.Location)))
+                return;
             int index = HitTest(e.Location);
             if (index < 0)
                 return;
             IDockContent content = tabs.TabAt(index).Content;
-            if (e.Button == MouseButtons.Left && DockPane.ActiveContent != content)
+            if (e.Button == MouseButtons.Right)
+            {
+                ShowTabMenu(content, e.Location);
+                return;
+            }
+            if (e.Button != MouseButtons.Left)
+                return;
+            if (DockPane.ActiveContent != content)
                 DockPane.ActiveContent = content;
+            drag = new TabDrag(this, content, e.Location);
+        }
+
+        /// <summary>
+        /// 标签的右键菜单：菜单的Tag为单击的内容，使用面板的右键菜单颜色和字体
+        /// </summary>
+        private void ShowTabMenu(IDockContent content, Point location)
+        {
+            DockContent dockContent = content as DockContent;
+            if (dockContent == null || dockContent.TabPageContextMenuStrip == null)
+                return;
+            ContextMenuStrip menu = dockContent.TabPageContextMenuStrip;
+            PluginPanel panel = DockPane.DockPanel;
+            menu.Tag = content;
+            menu.BackColor = panel.ContextMenuBackColor;
+            menu.Font = panel.ContextMenuFont;
+            menu.Renderer = new ToolStripProfessionalRenderer(new TabMenuColorTable(panel));
+            foreach (ToolStripItem item in menu.Items)
+                item.ForeColor = panel.ContextMenuFontColor;
+            menu.Show(this, location);
+        }
+
+        /// <summary>
+        /// 拖动标签：按下后移动超过拖动距离开始，松开时放下
+        /// </summary>
+        protected override void WndProc(ref Message m)
+        {
+            TabDrag current = drag;
+            if (m.Msg == WM_LBUTTONUP)
+                drag = null;
+            base.WndProc(ref m);
+            if (current == null || (m.Msg != WM_MOUSEMOVE && m.Msg != WM_LBUTTONUP))
+                return;
+            // 放下后本标签栏所在的窗格可能已空而关闭，所以在消息处理之后放下
+            if (m.Msg == WM_LBUTTONUP)
+            {
+                current.Drop();
+                return;
+            }
+            int lParam = unchecked((int)(long)m.LParam);
+            current.Move(new Point((short)(lParam & 0xFFFF), (short)((lParam >> 16) & 0xFFFF)));
+        }
+
+        private const int WM_MOUSEMOVE = 0x200;
+        private const int WM_LBUTTONUP = 0x202;
+
+        private TabDrag drag;
+
+        /// <summary>
+        /// 标签菜单选中项的颜色
+        /// </summary>
+        private class TabMenuColorTable : ProfessionalColorTable
+        {
+            private readonly PluginPanel panel;
+
+            public TabMenuColorTable(PluginPanel panel)
+            {
+                this.panel = panel;
+            }
+
+            public override Color MenuItemSelected
+            {
+                get { return panel.ContextMenuSelectedBackColor; }
+            }
+
+            public override Color ToolStripDropDownBackground
+            {
+                get { return panel.ContextMenuBackColor; }
+            }
         }
 
         /// <summary>

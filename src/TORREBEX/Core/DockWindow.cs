@@ -99,6 +99,14 @@ namespace TORREBEX.Core
             base.OnLayout(levent);
         }
 
+        /// <summary>
+        /// 全屏时文档窗口不在面板中，快捷键在这里交给面板
+        /// </summary>
+        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        {
+            return dockPanel.SendShortcut(keyData) || base.ProcessCmdKey(ref msg, keyData);
+        }
+
         #region ISplitterDrag
 
         Control IDragControlHost.DragControl

@@ -124,6 +124,11 @@ namespace TORREBEX.Core
             closing = !e.Cancel;
         }
 
+        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        {
+            return dockPanel.SendShortcut(keyData) || base.ProcessCmdKey(ref msg, keyData);
+        }
+
         /// <summary>
         /// 锁定的窗口不能拖动或改变大小
         /// </summary>

@@ -15,7 +15,7 @@ namespace TORREBEX.Core
     /// <summary>
     /// 停靠面板：停靠窗口、窗格、内容和激活，标签栏的外观设置
     /// </summary>
-    public partial class PluginPanel
+    public partial class PluginPanel : IMessageFilter
     {
         /// <summary>
         /// 标签样式
@@ -83,7 +83,8 @@ namespace TORREBEX.Core
         private IDockContent activeAutoHideContent;
         private IDockContent preActive;
         private bool fullScreen;
-        private bool f11TipPending;
+        private bool f11TipPending = true;
+        private Form hostForm;
         private bool tabClosing;
 
         /// <summary>
@@ -120,7 +121,15 @@ namespace TORREBEX.Core
             autoHideStrip.SendToBack();
             ResumeLayout();
 
+            Application.AddMessageFilter(this);
             PluginOper.SetDockPanel(this);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                Application.RemoveMessageFilter(this);
+            base.Dispose(disposing);
         }
 
         #region 窗格、内容和窗口
