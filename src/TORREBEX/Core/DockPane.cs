@@ -461,7 +461,6 @@ namespace TORREBEX.Core
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            tabStrip.Invalidate();
             Rectangle caption = CaptionRectangle;
             if (caption.Width <= 0 || caption.Height <= 0)
                 return;
