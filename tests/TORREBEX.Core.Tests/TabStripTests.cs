@@ -291,5 +291,25 @@ namespace TORREBEX.Core.Tests
                 Assert.True(differ(drawn[0], drawn[2]));
             });
         }
+
+        [Fact]
+        public void DoubleClickingATab_FloatsItsPluginWhenAllowed()
+        {
+            UiThread.Run(panel =>
+            {
+                PluginBase a = PluginOperTests.Open("a");
+                PluginBase b = PluginOperTests.Open("b");
+                UiThread.Pump();
+
+                panel.DoubleClickedPluginToFloat = false;
+                Call(Strip(a), "OnMouseDoubleClick", Mouse(MouseButtons.Left, Center(TabRect(a))));
+                Assert.False(a.IsFloat);
+
+                panel.DoubleClickedPluginToFloat = true;
+                Call(Strip(a), "OnMouseDoubleClick", Mouse(MouseButtons.Left, Center(TabRect(a))));
+                Assert.True(a.IsFloat);
+                Assert.Contains("a:Floated", UiThread.Events);
+            });
+        }
     }
 }

@@ -22,6 +22,11 @@ namespace TORREBEX.Core.Tests
                 OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0));
             }
 
+            public int HitAt(Point p)
+            {
+                return HitTest(p);
+            }
+
             public Bitmap Render()
             {
                 Bitmap bmp = new Bitmap(ClientSize.Width, ClientSize.Height);
@@ -115,6 +120,23 @@ namespace TORREBEX.Core.Tests
                     Assert.Equal(Color.LightSlateGray.ToArgb(), after.GetPixel(200, 18).ToArgb());
                     Assert.Equal(new ThemeNew().BorderColor.ToArgb(), after.GetPixel(0, 150).ToArgb());
                 }
+                form.Dispose();
+            });
+        }
+
+        [Fact]
+        public void HitTest_CaptionMovesBordersResizeBoxesClick()
+        {
+            UiThread.Run(() =>
+            {
+                var form = NewForm();
+
+                Assert.Equal(2, form.HitAt(new Point(100, 16)));
+                Assert.Equal(1, form.HitAt(new Point(100, 100)));
+                Assert.Equal(10, form.HitAt(new Point(2, 100)));
+                Assert.Equal(17, form.HitAt(new Point(form.ClientSize.Width - 2, form.ClientSize.Height - 2)));
+                Rectangle close = form.GetCloseBoxBounds();
+                Assert.Equal(1, form.HitAt(new Point(close.X + 5, close.Y + 5)));
                 form.Dispose();
             });
         }
