@@ -171,43 +171,16 @@ namespace TORREBEX.Core
                     continue;
                 }
 
+                // 沿分割方向依次排列：左或上侧分割时本窗格在前，否则前一窗格在前
                 Rectangle all = bounds[previous];
-                Rectangle rest = all, own = all, splitter = all;
                 bool vertical = status.Alignment == DockAlignment.Left || status.Alignment == DockAlignment.Right || status.Alignment == DockAlignment.None;
+                bool first = status.Alignment == DockAlignment.Left || status.Alignment == DockAlignment.Top;
+                int start = vertical ? all.X : all.Y;
                 int total = (vertical ? all.Width : all.Height) - splitterWidth;
                 int size = total < 0 ? 0 : (int)(total * status.Proportion);
-                if (vertical)
-                {
-                    own.Width = size;
-                    splitter.Width = splitterWidth;
-                    rest.Width = total - size;
-                    if (status.Alignment == DockAlignment.Left)
-                    {
-                        splitter.X = own.Right;
-                        rest.X = splitter.Right;
-                    }
-                    else
-                    {
-                        splitter.X = rest.Right;
-                        own.X = splitter.Right;
-                    }
-                }
-                else
-                {
-                    own.Height = size;
-                    splitter.Height = splitterWidth;
-                    rest.Height = total - size;
-                    if (status.Alignment == DockAlignment.Top)
-                    {
-                        splitter.Y = own.Bottom;
-                        rest.Y = splitter.Bottom;
-                    }
-                    else
-                    {
-                        splitter.Y = rest.Bottom;
-                        own.Y = splitter.Bottom;
-                    }
-                }
+                Rectangle own = Slice(all, vertical, first ? start : start + total - size + splitterWidth, size);
+                Rectangle splitter = Slice(all, vertical, first ? start + size : start + total - size, splitterWidth);
+                Rectangle rest = Slice(all, vertical, first ? start + size + splitterWidth : start, total - size);
                 bounds[previous] = rest;
                 bounds[pane] = own;
                 status.LogicalBounds = all;
@@ -215,6 +188,14 @@ namespace TORREBEX.Core
             }
             foreach (KeyValuePair<DockPane, Rectangle> item in bounds)
                 item.Key.SetNestedBounds(item.Value);
+        }
+
+        /// <summary>
+        /// 矩形中沿分割方向从start开始、长length的一段
+        /// </summary>
+        private static Rectangle Slice(Rectangle rect, bool vertical, int start, int length)
+        {
+            return vertical ? new Rectangle(start, rect.Y, length, rect.Height) : new Rectangle(rect.X, start, rect.Width, length);
         }
 
         public IEnumerator<DockPane> GetEnumerator()
