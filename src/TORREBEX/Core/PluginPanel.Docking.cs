@@ -307,10 +307,7 @@ namespace TORREBEX.Core
             if (preActive == content)
                 preActive = null;
             if (wasActive)
-            {
-                activeContent = null;
-                contentListManager.GiveUpFocus(content);
-            }
+                GiveUpFocus(content);
             contentListManager.RemoveFromList(content);
             RefreshAutoHideStrip();
         }
