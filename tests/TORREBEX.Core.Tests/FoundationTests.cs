@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.ComponentModel.Design.Serialization;
 using System.Drawing.Design;
 using System.IO;
 using System.Linq;
@@ -147,6 +148,8 @@ namespace TORREBEX.Core.Tests
             Assert.Equal("True,False,True,False", text);
             Assert.True(back == value);
             Assert.Throws<ArgumentException>(() => converter.ConvertFromString("True,False"));
+            var descriptor = (InstanceDescriptor)converter.ConvertTo(value, typeof(InstanceDescriptor));
+            Assert.True((PluginContextMenuVisibleObject)descriptor.Invoke() == value);
         }
 
         class EditorService : IWindowsFormsEditorService, IServiceProvider

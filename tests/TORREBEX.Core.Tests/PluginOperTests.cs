@@ -163,6 +163,22 @@ namespace TORREBEX.Core.Tests
         }
 
         [Fact]
+        public void ClosePlugin_ClosesAPluginNeverShown()
+        {
+            UiThread.Run(panel =>
+            {
+                Open("a");
+                PluginBase quiet = Oper.OpenPlugin(new PluginOpenParam(Dll, Recording, "quiet") { IsOpenNoActive = true });
+                Assert.False(quiet.IsHandleCreated);
+
+                Assert.True(Oper.ClosePlugin("quiet"));
+                Assert.Equal(new[] { "quiet:Closing", "quiet:Closed" }, UiThread.Events.Where(e => e.StartsWith("quiet:Clos")));
+                Assert.NotSame(quiet, Open("quiet"));
+                Assert.Equal(2, panel.Contents.Count);
+            });
+        }
+
+        [Fact]
         public void Queries_ReportOpenAndActivePlugins()
         {
             UiThread.Run(panel =>
@@ -222,6 +238,8 @@ namespace TORREBEX.Core.Tests
                 Oper.PluginsTile(Orientation.Vertical, "b");
                 UiThread.Pump();
                 Assert.True(Screen(plugins[1]).Top > Screen(plugins[0]).Bottom);
+                // 只有b的窗格改为上下，从它分割出的c仍在它右侧
+                Assert.True(Screen(plugins[2]).Left > Screen(plugins[1]).Right && Screen(plugins[2]).Top == Screen(plugins[1]).Top);
             });
         }
 

@@ -90,6 +90,37 @@ namespace TORREBEX.Core.Tests
         }
 
         [Fact]
+        public void LeftClickOnTheSelectedTabOfAnotherPane_ActivatesItsPlugin()
+        {
+            UiThread.Run(panel =>
+            {
+                PluginBase a = PluginOperTests.Open("a");
+                PluginBase b = Oper.OpenPlugin(new PluginOpenParam(PluginOperTests.Dll, PluginOperTests.Recording, "b") { PrecPluginID = "a", Direction = DockDirection.Right });
+                UiThread.Pump();
+
+                Rectangle tab = TabRect(a);
+                Click(Strip(a), new Point(tab.Left + 4, tab.Top + tab.Height / 2));
+                Assert.Same(a, panel.ActiveContent);
+                Assert.Same(a, ((PluginOper)Oper).GetFocused());
+            });
+        }
+
+        [Fact]
+        public void NewTitle_RedrawsTheTab()
+        {
+            UiThread.Run(panel =>
+            {
+                PluginBase a = PluginOperTests.Open("a");
+                UiThread.Pump();
+                bool invalidated = false;
+                Strip(a).Invalidated += (s, e) => invalidated = true;
+
+                a.PluginTitle = "renamed";
+                Assert.True(invalidated);
+            });
+        }
+
+        [Fact]
         public void RightClick_ShowsTheTabMenuForTheClickedTab()
         {
             UiThread.Run(panel =>

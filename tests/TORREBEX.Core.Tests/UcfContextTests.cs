@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using TORREBEX.Core.ThemeForm.Theme;
@@ -19,6 +20,34 @@ namespace TORREBEX.Core.Tests
 
         class Greeter : IGreeter
         {
+        }
+
+        /// <summary>
+        /// 监听添加后不能移除：在单独的应用程序域中运行
+        /// </summary>
+        [Fact]
+        public void AddEventHandler_ReachesThePluginManagerBeforeOrAfterItsFirstUse()
+        {
+            AppDomain domain = AppDomain.CreateDomain("listener", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.DoCallBack(ListenBeforeAndAfterFirstUse);
+                Assert.Equal(new[] { "before:PluginOper:GetOpendPlugins", "after:PluginOper:GetOpendPlugins" }, (string[])domain.GetData("calls"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        private static void ListenBeforeAndAfterFirstUse()
+        {
+            List<string> calls = new List<string>();
+            UcfContext.AddEventHandler((name, param) => { calls.Add("before:" + name); return null; });
+            IPluginOper oper = UcfContext.PluginOper;
+            UcfContext.AddEventHandler((name, param) => { calls.Add("after:" + name); return null; });
+            oper.GetOpendPlugins();
+            AppDomain.CurrentDomain.SetData("calls", calls.Where(c => c.Contains("PluginOper:")).ToArray());
         }
 
         [Fact]

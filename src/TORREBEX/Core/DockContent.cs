@@ -122,6 +122,14 @@ namespace TORREBEX.Core
         [Browsable(false)]
         public Size Size0 { get; set; }
 
+        /// <summary>
+        /// 关闭：未显示过的内容同样经过关闭事件
+        /// </summary>
+        public new void Close()
+        {
+            dockHandler.Close();
+        }
+
         public void Show(PluginPanel dockPanel)
         {
             dockHandler.Show(dockPanel);

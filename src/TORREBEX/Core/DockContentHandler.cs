@@ -27,9 +27,11 @@ namespace TORREBEX.Core
             // 关闭或释放后从面板中移除
             form.FormClosed += (s, e) => Release();
             form.Disposed += (s, e) => Release();
-            // 浮动窗口的标题随内容的标题
+            // 标签和浮动窗口的标题随内容的标题
             form.TextChanged += (s, e) =>
             {
+                if (Pane != null)
+                    Pane.RefreshChanges();
                 if (Pane != null && Pane.FloatWindow != null)
                     Pane.FloatWindow.RefreshTitle();
             };
@@ -177,6 +179,11 @@ namespace TORREBEX.Core
         /// </summary>
         public void Close()
         {
+            // 未显示过的窗体没有句柄，关闭时只释放而不触发关闭事件：先创建句柄
+            if (!form.IsHandleCreated && !form.IsDisposed)
+            {
+                IntPtr handle = form.Handle;
+            }
             form.Close();
         }
 

@@ -374,7 +374,7 @@ namespace TORREBEX.Core
         }
 
         /// <summary>
-        /// 按方向排列：与前一个窗格（或从本窗格分割出来的窗格）改为左右或上下并排
+        /// 按方向排列：与前一个窗格改为左右或上下并排（没有前一个窗格时，改从本窗格分割出来的窗格）
         /// </summary>
         public void DockTo(Orientation orien)
         {
@@ -383,7 +383,7 @@ namespace TORREBEX.Core
                 return;
             foreach (DockPane pane in container.NestedPanes)
             {
-                if ((pane == this && pane.nestedDockingStatus.PreviousPane != null) || pane.nestedDockingStatus.PreviousPane == this)
+                if (nestedDockingStatus.PreviousPane != null ? pane == this : pane.nestedDockingStatus.PreviousPane == this)
                     pane.nestedDockingStatus.Alignment = alignment;
             }
             ((Control)container).PerformLayout();

@@ -84,8 +84,7 @@ namespace TORREBEX.Core
             }
             if (e.Button != MouseButtons.Left)
                 return;
-            if (DockPane.ActiveContent != content)
-                DockPane.ActiveContent = content;
+            DockPane.ActiveContent = content;
             drag = new TabDrag(this, content, e.Location);
         }
 

@@ -27,7 +27,7 @@ namespace TORREBEX.Core
             {
                 return true;
             }
-            else if (destinationType == typeof(PluginContextMenuVisibleObject))
+            else if (destinationType == typeof(InstanceDescriptor))
             {
                 return true;
             }
@@ -54,7 +54,7 @@ namespace TORREBEX.Core
                     p.PupMenuAndMaximumVisible);
                 return fullString;
             }
-            else if (destinationType == typeof(PluginContextMenuVisibleObject))
+            else if (destinationType == typeof(InstanceDescriptor))
             {
                 //这个是很重要的步骤，将类属性构造函数的信息附加到PropertyGrid控件中
                 ConstructorInfo ci = typeof(PluginContextMenuVisibleObject).GetConstructor(new Type[] { typeof(bool), typeof(bool),

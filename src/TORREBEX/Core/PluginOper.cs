@@ -1312,7 +1312,7 @@ namespace TORREBEX.Core
             }
         }
 
-        private void AddMethodInvokeListener(MethodInvokeLisener listener)
+        internal void AddMethodInvokeListener(MethodInvokeLisener listener)
         {
             if (listener != null)
             {

@@ -272,6 +272,10 @@ namespace TORREBEX.Core
                     container.RegisterType<IPluginOper, PluginOper>(new ContainerControlledLifetimeManager());
 
                 oper = container.Resolve<IPluginOper>();
+                // 已添加的事件监听交给插件操作
+                Core.PluginOper pluginOperInstance = oper as Core.PluginOper;
+                if (pluginOperInstance != null)
+                    pluginOperInstance.AddMethodInvokeListener(methodInvokeLisener);
 
                 return oper;
 
@@ -709,6 +713,10 @@ namespace TORREBEX.Core
                 // active for the rest of the process. Adding the same delegate twice makes it run
                 // twice per call.
                 UcfContext.methodInvokeLisener += methodInvokeLisener;
+                // 插件操作已创建时也交给它
+                Core.PluginOper pluginOperInstance = pluginOper as Core.PluginOper;
+                if (pluginOperInstance != null)
+                    pluginOperInstance.AddMethodInvokeListener(methodInvokeLisener);
             }
         }
         #endregion
