@@ -30,9 +30,10 @@ namespace TORREBEX.Core
             // 标签和浮动窗口的标题随内容的标题
             form.TextChanged += (s, e) =>
             {
-                if (Pane != null)
-                    Pane.RefreshChanges();
-                if (Pane != null && Pane.FloatWindow != null)
+                if (Pane == null)
+                    return;
+                Pane.RefreshChanges();
+                if (Pane.FloatWindow != null)
                     Pane.FloatWindow.RefreshTitle();
             };
             // 焦点进入内容时激活它

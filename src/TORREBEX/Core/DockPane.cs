@@ -405,9 +405,6 @@ namespace TORREBEX.Core
         }
 
         /// <summary>
-        /// 标签栏在文档窗格的上方（或设置的下方）、工具窗格的下方，其余区域显示活动内容
-        /// </summary>
-        /// <summary>
         /// 停靠的工具窗格的标题栏（浮动窗口有自己的标题栏）：高度为文字高度加上下间距，间距为0时不显示
         /// </summary>
         private Rectangle CaptionRectangle
@@ -421,6 +418,9 @@ namespace TORREBEX.Core
             }
         }
 
+        /// <summary>
+        /// 标签栏在文档窗格的上方（或设置的下方）、工具窗格的下方，其余区域显示活动内容
+        /// </summary>
         protected override void OnLayout(LayoutEventArgs e)
         {
             Rectangle rect = ClientRectangle;

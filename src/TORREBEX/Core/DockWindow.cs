@@ -138,7 +138,7 @@ namespace TORREBEX.Core
         void ISplitterDrag.MoveSplitter(int offset)
         {
             bool grows = dockState == DockState.DockLeft || dockState == DockState.DockTop;
-            bool vertical = dockState == DockState.DockLeft || dockState == DockState.DockRight;
+            bool vertical = ((ISplitterDrag)this).IsVertical;
             int size = (vertical ? Width : Height) + (grows ? offset : -offset);
             int limit = (vertical ? dockPanel.DockArea.Width : dockPanel.DockArea.Height) - dockPanel.PluginSpliterWidth;
             dockPanel.SetDockWindowSize(dockState, System.Math.Max(dockPanel.PluginSpliterWidth, System.Math.Min(size, limit)));

@@ -153,8 +153,7 @@ namespace TORREBEX.Core
                     pane.SetActiveContent(loaded[active]);
                 else if (pane.DisplayingContents.Count > 0)
                     pane.SetActiveContent(pane.DisplayingContents[0]);
-                if (pane.Contents.Count == 0)
-                    pane.RemoveEmpty();
+                pane.RemoveEmpty();
             }
 
             foreach (FloatWindow window in containers.OfType<FloatWindow>())

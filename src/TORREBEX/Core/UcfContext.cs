@@ -273,9 +273,7 @@ namespace TORREBEX.Core
 
                 oper = container.Resolve<IPluginOper>();
                 // 已添加的事件监听交给插件操作
-                Core.PluginOper pluginOperInstance = oper as Core.PluginOper;
-                if (pluginOperInstance != null)
-                    pluginOperInstance.AddMethodInvokeListener(methodInvokeLisener);
+                AddPluginOperListener(oper, methodInvokeLisener);
 
                 return oper;
 
@@ -714,10 +712,18 @@ namespace TORREBEX.Core
                 // twice per call.
                 UcfContext.methodInvokeLisener += methodInvokeLisener;
                 // 插件操作已创建时也交给它
-                Core.PluginOper pluginOperInstance = pluginOper as Core.PluginOper;
-                if (pluginOperInstance != null)
-                    pluginOperInstance.AddMethodInvokeListener(methodInvokeLisener);
+                AddPluginOperListener(pluginOper, methodInvokeLisener);
             }
+        }
+
+        /// <summary>
+        /// 事件监听交给插件操作（主机注册的其他实现不处理）
+        /// </summary>
+        private static void AddPluginOperListener(IPluginOper oper, MethodInvokeLisener listener)
+        {
+            Core.PluginOper pluginOperInstance = oper as Core.PluginOper;
+            if (pluginOperInstance != null)
+                pluginOperInstance.AddMethodInvokeListener(listener);
         }
         #endregion
     }
