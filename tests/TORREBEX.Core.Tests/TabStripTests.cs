@@ -117,6 +117,14 @@ namespace TORREBEX.Core.Tests
 
                 a.PluginTitle = "renamed";
                 Assert.True(invalidated);
+
+                // 停靠在边上的插件：标题画在窗格的标题栏上
+                PluginBase side = Oper.OpenPlugin(new PluginOpenParam(PluginOperTests.Dll, PluginOperTests.Recording, "side") { Direction = DockDirection.OutLeft });
+                UiThread.Pump();
+                bool paneInvalidated = false;
+                side.Pane.Invalidated += (s, e) => paneInvalidated = true;
+                side.PluginTitle = "side renamed";
+                Assert.True(paneInvalidated);
             });
         }
 

@@ -33,6 +33,8 @@ namespace TORREBEX.Core
                 if (Pane == null)
                     return;
                 Pane.RefreshChanges();
+                // 停靠窗格的标题栏也显示标题
+                Pane.Invalidate();
                 if (Pane.FloatWindow != null)
                     Pane.FloatWindow.RefreshTitle();
             };
