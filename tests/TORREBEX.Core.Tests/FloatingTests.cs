@@ -1,7 +1,9 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using TORREBEX.Core.FloatForm;
 using Xunit;
@@ -175,14 +177,33 @@ namespace TORREBEX.Core.Tests
 
                 f1.EventPublish("near", true);
                 f1.EventPublish("plus", true, "docked");
+                f1.EventPublish("none", true, null);
 
                 Assert.Same(f1.Pane.FloatWindow, f2.Pane.FloatWindow);
-                Assert.Equal(new[] { "f1:Msg near from f1", "f2:Msg near from f1", "docked:Msg plus from f1", "f1:Msg plus from f1", "f2:Msg plus from f1" },
+                Assert.Equal(new[] { "f1:Msg near from f1", "f2:Msg near from f1", "docked:Msg plus from f1", "f1:Msg plus from f1", "f2:Msg plus from f1",
+                    "f1:Msg none from f1", "f2:Msg none from f1" },
                     UiThread.Events.Where(e => e.Contains("Msg")));
                 // 浮动插件排在停靠插件之后，同一窗口的相邻
                 string opened = string.Join(",", Oper.GetOpendPlugins().Select(p => p.PluginID));
                 Assert.Contains(opened, new[] { "docked,f2,f1,other", "docked,other,f2,f1" });
                 Assert.Equal(new[] { "f1", "f2" }, Oper.SearchPlugins("f", "f2").Select(p => p.PluginID).OrderBy(id => id));
+
+                // 一个浮动窗口中二十个插件，小数点为逗号的区域设置下也各占一项、按窗格中的顺序
+                PluginOper oper = (PluginOper)Oper;
+                CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+                try
+                {
+                    oper.MaxPluginCount = 30;
+                    for (int i = 3; i <= 20; i++)
+                        Oper.OpenPlugin(new PluginOpenParam(PluginOperTests.Dll, PluginOperTests.Recording, "f" + i) { PrecPluginID = "f1" });
+                    Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                    Assert.Equal(f1.Pane.Contents.Cast<PluginBase>(), Oper.GetOpendPlugins().Where(p => p.Pane == f1.Pane));
+                }
+                finally
+                {
+                    Thread.CurrentThread.CurrentCulture = culture;
+                    oper.MaxPluginCount = 8;
+                }
             });
         }
 

@@ -19,10 +19,12 @@ namespace TORREBEX.Core.Tests
         class Receiver : IHandle<string>
         {
             public readonly List<string> Got = new List<string>();
+            public Action OnMsg;
 
             public void MsgHandle(string value, string srcHandlID = null)
             {
                 Got.Add(value + "@" + srcHandlID);
+                if (OnMsg != null) OnMsg();
             }
         }
 
@@ -38,9 +40,12 @@ namespace TORREBEX.Core.Tests
             hub.Publish("one", "src", "B");
             hub.Publish("all", "src");
             hub.Publish(5, "src");
+            // 处理中订阅新的接收者，后面的订阅者照样收到
+            a.OnMsg = () => hub.Subscribe(new Receiver(), "C");
+            hub.Publish("late", "src");
 
-            Assert.Equal(new[] { "all@src" }, a.Got);
-            Assert.Equal(new[] { "one@src", "all@src" }, b.Got);
+            Assert.Equal(new[] { "all@src", "late@src" }, a.Got);
+            Assert.Equal(new[] { "one@src", "all@src", "late@src" }, b.Got);
         }
 
         [Fact]
@@ -137,6 +142,17 @@ namespace TORREBEX.Core.Tests
         }
 
         [Fact]
+        public void PluginException_KeepsTheThreadThatThrew()
+        {
+            PluginException e = null;
+            System.Threading.Thread worker = new System.Threading.Thread(() => e = new PluginException("x"));
+            worker.Start();
+            worker.Join();
+
+            Assert.NotEqual(System.Threading.Thread.CurrentThread.ManagedThreadId, e.ThreadID);
+        }
+
+        [Fact]
         public void ContextMenuVisibleConverter_RoundTripsAndRejectsWrongCount()
         {
             var converter = TypeDescriptor.GetConverter(typeof(PluginContextMenuVisibleObject));
@@ -147,6 +163,7 @@ namespace TORREBEX.Core.Tests
 
             Assert.Equal("True,False,True,False", text);
             Assert.True(back == value);
+            Assert.Contains(back, new HashSet<PluginContextMenuVisibleObject> { value });
             Assert.Throws<ArgumentException>(() => converter.ConvertFromString("True,False"));
             var descriptor = (InstanceDescriptor)converter.ConvertTo(value, typeof(InstanceDescriptor));
             Assert.True((PluginContextMenuVisibleObject)descriptor.Invoke() == value);

@@ -33,7 +33,7 @@ namespace TORREBEX.Core.Tests
         {
             UiThread.Run(panel =>
             {
-                NewLayoutsDir();
+                string dir = NewLayoutsDir();
                 PluginBase a = Open("a", null, DockDirection.None);
                 Open("b", "a", DockDirection.Right);
                 Open("c", null, DockDirection.OutBottom);
@@ -60,6 +60,18 @@ namespace TORREBEX.Core.Tests
                 Assert.Equal(floatBounds, plugins[3].Pane.FloatWindow.Bounds);
                 Assert.Equal(new[] { "a:Opening", "b:Opening", "c:Opening", "f:Opening", "a:Opened", "b:Opened", "c:Opened", "f:Opened" },
                     UiThread.Events.Where(e => e.EndsWith("Opening") || e.EndsWith("Opened")));
+
+                // 布局中的插件类已不存在：打开失败，面板的布局不停在挂起中
+                File.WriteAllText(Path.Combine(dir, "broken.config"), File.ReadAllText(Path.Combine(dir, "work.config")).Replace(PluginOperTests.Recording, "TestPlugins.Missing"));
+                Assert.Throws<PluginException>(() => Oper.OpenLayouts("broken"));
+                PluginBase d = Open("d", null, DockDirection.None);
+                UiThread.Pump();
+                int width = PluginOperTests.Screen(d).Width;
+                panel.Parent.Width -= 100;
+                UiThread.Pump();
+                int narrower = PluginOperTests.Screen(d).Width;
+                panel.Parent.Width += 100;
+                Assert.Equal(width - 100, narrower);
             });
         }
 
@@ -79,6 +91,8 @@ namespace TORREBEX.Core.Tests
                 Assert.Equal("work", info.Name);
                 Assert.Equal(new[] { "a", "b" }, info.PluginIDs);
                 Assert.Equal(File.GetLastWriteTime(Path.Combine(dir, "work.config")), info.UpdateTime);
+                Oper.SaveLayouts("v.config.2").ToList();
+                Assert.Contains("v.config.2", Oper.GetLayoutInfos().Select(i => i.Name));
             });
         }
 

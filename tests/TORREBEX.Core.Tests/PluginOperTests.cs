@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Drawing;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -31,7 +32,10 @@ namespace TORREBEX.Core.Tests
         {
             UiThread.Run(panel =>
             {
-                PluginBase plugin = Open("p1", "a", 2);
+                PluginOpenParam param = new PluginOpenParam(Dll, Recording, "p1", "a", 2);
+                PluginBase plugin = Oper.OpenPlugin(param);
+
+                Assert.Same(plugin.GetType(), param.GetPluginType());
 
                 Assert.Equal(new object[] { "a", 2 }, plugin.InnerParams);
                 Assert.Equal(DockState.Document, plugin.DockState);
@@ -57,6 +61,11 @@ namespace TORREBEX.Core.Tests
                 Assert.Same(a, a.Pane.ActiveContent);
                 Assert.Same(a, panel.ActiveContent);
                 Assert.Equal(2, panel.Contents.Count);
+
+                // 未经关闭就释放的插件留下的缓存项被新插件替换
+                Open("b").Dispose();
+                PluginBase b = Open("b");
+                Assert.Same(b, Open("b"));
             });
         }
 
@@ -126,6 +135,7 @@ namespace TORREBEX.Core.Tests
                     new PluginOpenParam(Dll, Recording, "x"),
                     new PluginOpenParam(Dll, Recording, " "),
                     new PluginOpenParam(Dll, "TestPlugins.NoSuchPlugin", "z"),
+                    new PluginOpenParam(Dll, "TestPlugins.No{0}Such", "w"),
                     new PluginOpenParam(Dll, Recording, "y")
                 });
 
@@ -133,6 +143,7 @@ namespace TORREBEX.Core.Tests
                 string log = string.Concat(Directory.GetFiles(UcfContext.LogDir, "*_File.log").Select(File.ReadAllText));
                 Assert.Contains("TestPlugins.NoSuchPlugin", log);
                 Assert.Contains("DllName=" + Dll + ",ClassFullName=" + Recording, log);
+                Assert.Contains("classFullName=TestPlugins.No{0}Such", log);
             });
         }
 
@@ -148,8 +159,14 @@ namespace TORREBEX.Core.Tests
                 Open("b");
                 Open("c");
 
+                DockPane pane = a.Pane;
                 Assert.True(Oper.ClosePlugin("a"));
                 Assert.True(a.IsDisposed);
+                Assert.False(Oper.ClosePlugin("a"));
+                // 关闭的插件不再挂在窗格的切换处理上
+                Delegate actived = (Delegate)typeof(DockPane).GetField("contentActived", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(pane);
+                Assert.DoesNotContain(actived.GetInvocationList(), d => d.Target == a);
+                Assert.Contains(actived.GetInvocationList(), d => d.Target == keep);
                 Assert.False(Oper.ClosePlugin("keep"));
                 Assert.False(keep.IsDisposed);
 

@@ -404,6 +404,21 @@ namespace TORREBEX.Core
             contentDeactived += action;
         }
 
+        public void RemoveParentContentActived(Action<IDockContent, EventArgs> action)
+        {
+            contentActived -= action;
+        }
+
+        public void RemoveParentContentDeactiving(Action<IDockContent, PluginOperEventArgs> action)
+        {
+            contentDeactiving -= action;
+        }
+
+        public void RemoveParentContentDeactived(Action<IDockContent, EventArgs> action)
+        {
+            contentDeactived -= action;
+        }
+
         /// <summary>
         /// 停靠的工具窗格的标题栏（浮动窗口有自己的标题栏）：高度为文字高度加上下间距，间距为0时不显示
         /// </summary>

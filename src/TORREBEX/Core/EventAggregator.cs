@@ -59,8 +59,12 @@ namespace TORREBEX.Core
             // Dead entries are collected here and removed after the loop, because removing from a
             // List while enumerating it throws.
             var deadList = new List<WeakSubscription>();
+            // A handler may subscribe or unsubscribe while the message is delivered, so the loop
+            // walks a copy taken under the lock.
+            List<WeakSubscription> subscribers;
+            lock (_subscribers) subscribers = _subscribers.ToList();
 
-            foreach (var item in _subscribers)
+            foreach (var item in subscribers)
             {
                 if (item.IsCollected || item.Subscriber == null)
                     deadList.Add(item);

@@ -585,6 +585,14 @@ namespace TORREBEX.Core
         {
             base.OnClosed(e);
             OnPluginClosed(e);
+            // 关闭后从到过的窗格上移除切换处理，窗格不再引用此插件
+            foreach (DockPane pane in mTabPageMenuItems)
+            {
+                pane.RemoveParentContentActived(new Action<IDockContent, EventArgs>(OnPaneContentActived));
+                pane.RemoveParentContentDeactiving(new Action<IDockContent, PluginOperEventArgs>(OnPaneContentDeactiving));
+                pane.RemoveParentContentDeactived(new Action<IDockContent, EventArgs>(OnPaneContentDeactived));
+            }
+            mTabPageMenuItems.Clear();
             // IsClosed is set after the close handlers have run, which lets callers see that the
             // plugin close events have already fired and not raise them again.
             IsClosed = true;

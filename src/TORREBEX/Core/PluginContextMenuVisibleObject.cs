@@ -121,7 +121,15 @@ namespace TORREBEX.Core
         /// <returns></returns>
         public override bool Equals(object obj)
         {
-            return (object)this == obj;
+            return this == obj as PluginContextMenuVisibleObject;
+        }
+        /// <summary>
+        /// 与Equals一致：四个标志相同的实例哈希值相同
+        /// </summary>
+        /// <returns></returns>
+        public override int GetHashCode()
+        {
+            return (CloseAllMenuExceptThisVisible ? 1 : 0) | (CloseAllMenuVisible ? 2 : 0) | (CloseThisMenuVisible ? 4 : 0) | (PupMenuAndMaximumVisible ? 8 : 0);
         }
         /// <summary>
         /// 重载==操作符

@@ -15,12 +15,12 @@ namespace TORREBEX.Core
         {
             get
             {
-                // Read at each access, so this is the thread reading the property, not necessarily
-                // the one that threw.
-                int n = Thread.CurrentThread.ManagedThreadId;
+                // Recorded when the exception is created, which is on the thread that throws it.
+                int n = threadID;
                 return n;
             }
         }
+        private readonly int threadID = Thread.CurrentThread.ManagedThreadId;
         /// <summary>
         /// 初始化 PluginException 实例
         /// </summary>

@@ -140,10 +140,11 @@ namespace TORREBEX.Core
                 {
                     Process p = processes[i];
                     int pid = p.Id;
-                    // The counter instance name is the process name, so with several same-named
-                    // processes the counter reads whichever instance Windows maps to that name.
-                    PerformanceCounter pc = new PerformanceCounter("Process", "Creating Process ID", p.ProcessName);
-                    int spId = (int)pc.NextValue();
+                    // Same-named processes have the counter instances name, name#1, name#2 and so
+                    // on, so the instance whose "ID Process" is this process's ID is the one read.
+                    string instance = new PerformanceCounterCategory("Process").GetInstanceNames()
+                        .First(n => n.StartsWith(p.ProcessName) && ReadProcessCounter("ID Process", n) == pid);
+                    int spId = ReadProcessCounter("Creating Process ID", instance);
                     if (spId == Process.GetCurrentProcess().Id)
                     {
                         topProcessID = pid;
@@ -158,6 +159,12 @@ namespace TORREBEX.Core
             {
                 throw new PluginException(Strings.Plugin_PluginOper_KillWebProcessException, e);
             }
+        }
+
+        private static int ReadProcessCounter(string counterName, string instance)
+        {
+            using (PerformanceCounter pc = new PerformanceCounter("Process", counterName, instance))
+                return (int)pc.NextValue();
         }
 
         /// <summary>
@@ -364,13 +371,13 @@ namespace TORREBEX.Core
                 // container for an instance by that same name.
                 UcfContext.RegistObj(typeof(PluginBase), type, EnumLifeTime.Muit, fullName);
                 PluginResult result = new PluginResult() { IsSuccess = true };
-                // returnValue is never assigned, so the result always carries a null type.
+                returnValue = type;
                 result.SetPluginType(returnValue);
                 return result;
             }
             catch (Exception e)
             {
-                string str = string.Format(Strings.ERRO + e.Message + Strings.NL + Strings.ERRO_STACKTRACE + e.StackTrace);
+                string str = Strings.ERRO + e.Message + Strings.NL + Strings.ERRO_STACKTRACE + e.StackTrace;
                 UcfContext.LogError(str, Strings.Plugin_PluginOper_RegistPlugin);
                 str = string.Format(Strings.Plugin_PluginOper_RegistPlugin_Exception + Strings.Plugin_PluginOper_RegistPlugin_Parameter + "(dllName={0},classFullName={1})", getfile, fullName);
                 PluginException ex = new PluginException(str, e);
@@ -427,9 +434,9 @@ namespace TORREBEX.Core
                 entry.SetName(classFullName);
                 entry.SetOwner(new WeakReference(plugin));
                 entry.SetKey(pluginID);
-                // TryAdd never replaces an entry. If the ID is already cached, the new plugin is
-                // shown but the cache still points to the old entry.
-                cachePlugins.TryAdd(pluginID, entry);
+                // A stale entry left for the ID (its plugin is gone) is replaced, so the new plugin
+                // is the one tracked.
+                cachePlugins[pluginID] = entry;
                 // Subscribed so that closing removes the ID from the cache and makes it reusable.
                 plugin.PluginClosed += OnClosed;
                 // Layout loading passes false, because the layout loader places the content
@@ -521,13 +528,12 @@ namespace TORREBEX.Core
             if (string.IsNullOrWhiteSpace(pluginID)) throw new PluginException(ID_NULL);
             try
             {
-                // Returns the closed state of the found plugin.
+                // Returns the closed state of the found plugin, and false when no plugin has
+                // this ID.
                 PluginBase plugin = GetOpendPlugin(pluginID);
                 if (plugin != null)
                     plugin.Close();
-                // If no plugin has this ID, plugin is null here. The resulting exception is
-                // wrapped by the catch.
-                return plugin.IsClosed;
+                return plugin != null && plugin.IsClosed;
             }
             catch (Exception e) { throw new PluginException(Strings.Plugin_PluginOper_ClosePlugin_Exception, e); }
         }
@@ -741,12 +747,7 @@ namespace TORREBEX.Core
                             {
                                 if (floatWinsCount.ContainsKey(key))
                                 {
-                                    // Offsets go 0.1, 0.2, … 0.9 for the 2nd to 10th panel. Count
-                                    // 10 is skipped because 10 % 10 would give "0.00" and collide
-                                    // with the base key, so 11 becomes "0.01", 12 "0.02", and so
-                                    // on.
                                     floatWinsCount[key]++;
-                                    if (floatWinsCount[key] == 10) floatWinsCount[key]++;
                                 }
                                 else floatWinsCount.Add(key, 0);
                             }
@@ -754,14 +755,9 @@ namespace TORREBEX.Core
                             if (floatWinsCount[key] > 0)
                             {
                                 int count = floatWinsCount[key];
-                                int i = count.ToString().Length;
-                                string cha = "";
-                                // Leading zeros equal to digits minus one: count 11 has 2 digits,
-                                // giving "0." + "0" + "1" = 0.01.
-                                for (int j = 1; j < i; j++)
-                                    cha += "0";
-                                string strResult = "0." + cha + floatWinsCount[key] % 10;
-                                key -= double.Parse(strResult);
+                                // Offsets 1/2, 2/3, 3/4 … grow with the count and stay below 1,
+                                // the least gap between two windows' keys.
+                                key -= count / (count + 1.0);
                             }
                             floatWins.Add(key, plugin);
                         }
@@ -1014,6 +1010,8 @@ namespace TORREBEX.Core
                 }
                 catch (Exception e)
                 {
+                    // A failed load must not leave the panel's layout suspended.
+                    if (panel != null) panel.SuspendLayout(false);
                     throw new PluginException(Strings.Plugin_PluginOper_OpenLayouts_Exception, e);
                 }
             }
@@ -1036,9 +1034,7 @@ namespace TORREBEX.Core
                     // The extension test is case-sensitive, so only files whose extension matches
                     // Strings.CONFIG exactly are listed.
                     if (info.Extension != Strings.CONFIG) continue;
-                    // Replace removes every occurrence of the extension text in the name, not just
-                    // the one at the end.
-                    LayoutInfo layouInfo = new LayoutInfo() { Name = info.Name.Replace(info.Extension, null), UpdateTime = info.LastWriteTime };
+                    LayoutInfo layouInfo = new LayoutInfo() { Name = Path.GetFileNameWithoutExtension(info.Name), UpdateTime = info.LastWriteTime };
                     FileStream stream = new FileStream(file, FileMode.Open, FileAccess.Read);
                     try
                     {

@@ -68,7 +68,8 @@ namespace TORREBEX.Core
         [MethodImpl(MethodImplOptions.NoInlining)]
         static UcfContext()
         {
-            // The lock object must exist before anything else, because the T2 getter locks on it.
+            // The lock object must exist before anything else, because the T2 and EventAggregator
+            // getters lock on it.
             lockObj = new Object();
             if (container == null)
                 container = new NresContainer();
@@ -458,10 +459,11 @@ namespace TORREBEX.Core
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                // This is created on first use without a lock, and later reads reuse the same
-                // aggregator.
-                if (EventAgg == null)
-                    EventAgg = new EventAggregator();
+                // This is created on first use under the lock, so concurrent first uses share one
+                // aggregator, and later reads reuse it.
+                lock (lockObj)
+                    if (EventAgg == null)
+                        EventAgg = new EventAggregator();
                 return EventAgg;
             }
         }
@@ -548,7 +550,7 @@ namespace TORREBEX.Core
                             return;
                     }
                     else
-                        tos = cwhs.Union(targetPluginIDs);
+                        tos = cwhs.Union(targetPluginIDs ?? new string[0]);
                 }
                 else
                     tos = targetPluginIDs;
