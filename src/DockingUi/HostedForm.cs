@@ -872,8 +872,9 @@ namespace DockingUi
             System.Drawing.Rectangle clientRect = this.ClientRectangle;
             // Draws one 1-pixel line per unit of TabStripBottomSeptalLineHeight, from the bottom
             // edge upward.
-            for (int index = 0; index < this.DockPane.DockPanel.TabStripBottomSeptalLineHeight; ++index)
-              e.Graphics.DrawLine(new System.Drawing.Pen(this.DockPane.DockPanel.TabStripBottomSeptalLineBackColor), new System.Drawing.Point(clientRect.Left, clientRect.Bottom - index), new System.Drawing.Point(clientRect.Right, clientRect.Bottom - index));
+            using (System.Drawing.Pen pen = new System.Drawing.Pen(this.DockPane.DockPanel.TabStripBottomSeptalLineBackColor))
+              for (int index = 0; index < this.DockPane.DockPanel.TabStripBottomSeptalLineHeight; ++index)
+                e.Graphics.DrawLine(pen, new System.Drawing.Point(clientRect.Left, clientRect.Bottom - index), new System.Drawing.Point(clientRect.Right, clientRect.Bottom - index));
           }
           // While the overflow menu is open, a block in the menu's colour is drawn behind the
           // overflow button, 15 px wider on each side. The flag is set by
@@ -881,7 +882,8 @@ namespace DockingUi
           // follows the menu opening.
           if (this.overflowMenuShown && this.OverflowMenu().Visible)
           {
-            e.Graphics.FillRectangle((System.Drawing.Brush) new System.Drawing.SolidBrush(this.DockPane.DockPanel.OverFlowMenuBackColor), this.OverflowButton().Location.X - 15, this.OverflowButton().Location.Y - 7, 30 + this.OverflowButton().ButtonWidth(), this.ClientRectangle.Height + 2);
+            using (System.Drawing.SolidBrush menuBrush = new System.Drawing.SolidBrush(this.DockPane.DockPanel.OverFlowMenuBackColor))
+              e.Graphics.FillRectangle((System.Drawing.Brush) menuBrush, this.OverflowButton().Location.X - 15, this.OverflowButton().Location.Y - 7, 30 + this.OverflowButton().ButtonWidth(), this.ClientRectangle.Height + 2);
             this.overflowMenuShown = false;
           }
         }
@@ -898,9 +900,11 @@ namespace DockingUi
       {
         // The tiled background image is laid out 100 px wider than the tab area.
         System.Drawing.Rectangle imageRect = new System.Drawing.Rectangle(new System.Drawing.Point(tabsRect.Left, tabsRect.Top), new System.Drawing.Size(tabsRect.Width + 100, tabsRect.Height));
-        System.Drawing.Bitmap layoutImage = new System.Drawing.Bitmap(imageRect.Width, imageRect.Height);
-        TORREBEX.Core.ThemeForm.MyGraphics.GraphicsPathHelper.CreateLayoutImage((System.Drawing.Bitmap) this.DockPane.DockPanel.TabStripBackgroundImage, layoutImage, this.DockPane.DockPanel.TabStripBackgroundImageLayout);
-        e.Graphics.DrawImage((System.Drawing.Image) layoutImage, imageRect);
+        using (System.Drawing.Bitmap layoutImage = new System.Drawing.Bitmap(imageRect.Width, imageRect.Height))
+        {
+          TORREBEX.Core.ThemeForm.MyGraphics.GraphicsPathHelper.CreateLayoutImage((System.Drawing.Bitmap) this.DockPane.DockPanel.TabStripBackgroundImage, layoutImage, this.DockPane.DockPanel.TabStripBackgroundImageLayout);
+          e.Graphics.DrawImage((System.Drawing.Image) layoutImage, imageRect);
+        }
       }
       // The background is painted before base.OnPaint and the tabs after it.
       base.OnPaint(e);
@@ -1979,14 +1983,17 @@ namespace DockingUi
           if (content.ShowTabCloseButton)
           {
             if (this.DockPane.DockPanel.TabCloseButtonMouseOverBackgroundImage != null)
-              TORREBEX.Core.ThemeForm.MyGraphics.GraphicsPathHelper.DrawLayoutImage(this.CreateGraphics(), closeRect, this.DockPane.DockPanel.TabCloseButtonMouseOverBackgroundImage, this.DockPane.DockPanel.TabCloseButtonBackgroundImageLayout);
+              using (System.Drawing.Graphics g = this.CreateGraphics())
+                TORREBEX.Core.ThemeForm.MyGraphics.GraphicsPathHelper.DrawLayoutImage(g, closeRect, this.DockPane.DockPanel.TabCloseButtonMouseOverBackgroundImage, this.DockPane.DockPanel.TabCloseButtonBackgroundImageLayout);
             else if (!this.DockPane.DockPanel.UseDefaultCloseButtonPainting())
             {
               TORREBEX.Core.PluginPanelPaintEventArgs e1 = new TORREBEX.Core.PluginPanelPaintEventArgs(this.CreateGraphics(), closeRect, TORREBEX.Core.PaintState.MouseOver);
               this.DockPane.DockPanel.OnTabCloseButtonPaint(this.hoveredTab, e1);
+              e1.Graphics.Dispose();
             }
             else
-              this.CreateGraphics().DrawImage((System.Drawing.Image) Ui.Images.ImageResources2.GetBitmap22(), closeRect);
+              using (System.Drawing.Graphics g = this.CreateGraphics())
+                g.DrawImage((System.Drawing.Image) Ui.Images.ImageResources2.GetBitmap22(), closeRect);
           }
           // Remembered so the normal image can be restored once the pointer leaves the button. The
           // tab-text tooltip is suppressed while over it.
@@ -2001,14 +2008,17 @@ namespace DockingUi
           if (closeRect.X <= clipRight - HostedForm.CloseButtonLeftGap() - HostedForm.DocumentTextRightGap() && content.ShowTabCloseButton)
           {
             if (this.DockPane.DockPanel.TabCloseButtonBackgroundImage != null)
-              TORREBEX.Core.ThemeForm.MyGraphics.GraphicsPathHelper.DrawLayoutImage(this.CreateGraphics(), closeRect, this.DockPane.DockPanel.TabCloseButtonBackgroundImage, this.DockPane.DockPanel.TabCloseButtonBackgroundImageLayout);
+              using (System.Drawing.Graphics g = this.CreateGraphics())
+                TORREBEX.Core.ThemeForm.MyGraphics.GraphicsPathHelper.DrawLayoutImage(g, closeRect, this.DockPane.DockPanel.TabCloseButtonBackgroundImage, this.DockPane.DockPanel.TabCloseButtonBackgroundImageLayout);
             else if (!this.DockPane.DockPanel.UseDefaultCloseButtonPainting())
             {
               TORREBEX.Core.PluginPanelPaintEventArgs e1 = new TORREBEX.Core.PluginPanelPaintEventArgs(this.CreateGraphics(), closeRect, TORREBEX.Core.PaintState.Normal);
               this.DockPane.DockPanel.OnTabCloseButtonPaint(this.hoveredTab, e1);
+              e1.Graphics.Dispose();
             }
             else
-              this.CreateGraphics().DrawImage((System.Drawing.Image) Ui.Images.ImageResources2.GetCloseBitmap(), closeRect);
+              using (System.Drawing.Graphics g = this.CreateGraphics())
+                g.DrawImage((System.Drawing.Image) Ui.Images.ImageResources2.GetCloseBitmap(), closeRect);
           }
           if (this.closeButtonHovered)
           {
@@ -2020,7 +2030,8 @@ namespace DockingUi
               using (System.Drawing.Drawing2D.LinearGradientBrush brush = new System.Drawing.Drawing2D.LinearGradientBrush(closeRect, transparent1, transparent2, linearGradientMode))
               {
                 if (closeRect.X <= clipRight - HostedForm.CloseButtonLeftGap() - HostedForm.DocumentTextRightGap())
-                  this.CreateGraphics().FillRectangle((System.Drawing.Brush) brush, closeRect);
+                  using (System.Drawing.Graphics g = this.CreateGraphics())
+                    g.FillRectangle((System.Drawing.Brush) brush, closeRect);
               }
             }
             else
@@ -2031,20 +2042,24 @@ namespace DockingUi
               using (System.Drawing.Drawing2D.LinearGradientBrush brush = new System.Drawing.Drawing2D.LinearGradientBrush(closeRect, transparent1, transparent2, linearGradientMode))
               {
                 if (closeRect.X <= clipRight - HostedForm.CloseButtonLeftGap() - HostedForm.DocumentTextRightGap())
-                  this.CreateGraphics().FillRectangle((System.Drawing.Brush) brush, closeRect);
+                  using (System.Drawing.Graphics g = this.CreateGraphics())
+                    g.FillRectangle((System.Drawing.Brush) brush, closeRect);
               }
             }
             if (content.ShowTabCloseButton)
             {
               if (this.DockPane.DockPanel.TabCloseButtonBackgroundImage != null)
-                TORREBEX.Core.ThemeForm.MyGraphics.GraphicsPathHelper.DrawLayoutImage(this.CreateGraphics(), closeRect, this.DockPane.DockPanel.TabCloseButtonBackgroundImage, this.DockPane.DockPanel.TabCloseButtonBackgroundImageLayout);
+                using (System.Drawing.Graphics g = this.CreateGraphics())
+                  TORREBEX.Core.ThemeForm.MyGraphics.GraphicsPathHelper.DrawLayoutImage(g, closeRect, this.DockPane.DockPanel.TabCloseButtonBackgroundImage, this.DockPane.DockPanel.TabCloseButtonBackgroundImageLayout);
               else if (!this.DockPane.DockPanel.UseDefaultCloseButtonPainting())
               {
                 TORREBEX.Core.PluginPanelPaintEventArgs e1 = new TORREBEX.Core.PluginPanelPaintEventArgs(this.CreateGraphics(), closeRect, TORREBEX.Core.PaintState.Normal);
                 this.DockPane.DockPanel.OnTabCloseButtonPaint(this.hoveredTab, e1);
+                e1.Graphics.Dispose();
               }
               else
-                this.CreateGraphics().DrawImage((System.Drawing.Image) Ui.Images.ImageResources2.GetCloseBitmap(), closeRect);
+                using (System.Drawing.Graphics g = this.CreateGraphics())
+                  g.DrawImage((System.Drawing.Image) Ui.Images.ImageResources2.GetCloseBitmap(), closeRect);
             }
             this.closeButtonHovered = false;
           }
@@ -2063,12 +2078,13 @@ namespace DockingUi
             int y = tabRect.Y - tabRect.Height + 2;
             location = new System.Drawing.Point(x, y);
           }
-          // A fresh ToolTip is created only when the pointer reaches a different tab; staying on
-          // the same tab leaves the shown one alone. It takes 1 s to show and stays 5 s.
+          // A fresh ToolTip replaces the old one, which is disposed, only when the pointer reaches
+          // a different tab; staying on the same tab leaves the shown one alone. It takes 1 s to
+          // show and stays 5 s.
           if (this.toolTipTabIndex != index)
           {
             if (this.tabTextToolTip != null)
-              this.tabTextToolTip.Active = false;
+              this.tabTextToolTip.Dispose();
             this.tabTextToolTip = new System.Windows.Forms.ToolTip();
             this.tabTextToolTip.AutoPopDelay = 5000;
             this.tabTextToolTip.InitialDelay = 1000;
@@ -2253,7 +2269,9 @@ namespace DockingUi
           this.OverflowMenu().RenderMode = System.Windows.Forms.ToolStripRenderMode.Professional;
           this.OverflowMenu().Renderer = (System.Windows.Forms.ToolStripRenderer) new HostedForm.OverflowMenuRenderer((System.Windows.Forms.ProfessionalColorTable) new HostedForm.OverflowColorTable(this.DockPane.DockPanel));
           this.OverflowMenu().DropShadowEnabled = false;
+          this.OverflowMenu().Paint -= new System.Windows.Forms.PaintEventHandler(this.OverflowMenu_Paint);
           this.OverflowMenu().Paint += new System.Windows.Forms.PaintEventHandler(this.OverflowMenu_Paint);
+          this.OverflowMenu().VisibleChanged -= new System.EventHandler(this.OverflowMenu_VisibleChanged);
           this.OverflowMenu().VisibleChanged += new System.EventHandler(this.OverflowMenu_VisibleChanged);
           toolStripItem.AutoSize = false;
           // Items have a fixed width of 500 px and a height of the font height plus 16 px.

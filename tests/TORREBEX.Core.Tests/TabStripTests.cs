@@ -102,6 +102,18 @@ namespace TORREBEX.Core.Tests
                 Click(Strip(a), new Point(tab.Left + 4, tab.Top + tab.Height / 2));
                 Assert.Same(a, panel.ActiveContent);
                 Assert.Same(a, ((PluginOper)Oper).GetFocused());
+
+                // 指针从一个标签换到另一个标签时，原标签的提示被释放
+                PluginBase l1 = Oper.OpenPlugin(new PluginOpenParam(PluginOperTests.Dll, PluginOperTests.Recording, "l1") { Direction = DockDirection.OutLeft });
+                PluginBase l2 = Oper.OpenPlugin(new PluginOpenParam(PluginOperTests.Dll, PluginOperTests.Recording, "l2") { PrecPluginID = "l1" });
+                UiThread.Pump();
+                Rectangle r1 = TabRect(l1);
+                Call(Strip(l1), "OnMouseMove", Mouse(MouseButtons.None, new Point(r1.Left + 4, r1.Top + r1.Height / 2)));
+                bool tipDisposed = false;
+                ((ToolTip)typeof(HostedForm).GetField("tabTextToolTip", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Strip(l1))).Disposed += (s, e) => tipDisposed = true;
+                Rectangle r2 = TabRect(l2);
+                Call(Strip(l2), "OnMouseMove", Mouse(MouseButtons.None, new Point(r2.Left + 4, r2.Top + r2.Height / 2)));
+                Assert.True(tipDisposed);
             });
         }
 
@@ -170,8 +182,14 @@ namespace TORREBEX.Core.Tests
 
                     Control overflow = strip.Controls.Cast<Control>().First(c => c.Visible && c.Bounds.Width > 0 && c.Left < strip.Controls.Cast<Control>().Max(x => x.Left));
                     Call(overflow, "OnClick", EventArgs.Empty);
+                    Call(overflow, "OnClick", EventArgs.Empty);
                     ContextMenuStrip menu = strip.OverflowMenu();
                     Assert.Equal(8, menu.Items.Count);
+                    // 点了两次，菜单隐藏时标签栏也只重画一次
+                    int repaints = 0;
+                    strip.Invalidated += (s, e) => repaints++;
+                    menu.Hide();
+                    Assert.Equal(1, repaints);
 
                     menu.Items.Cast<ToolStripItem>().First(i => i.Tag == first).PerformClick();
                     Assert.Same(first, first.Pane.ActiveContent);
