@@ -191,6 +191,7 @@ namespace TORREBEX.Core.Tests
                 // 一个浮动窗口中二十个插件，小数点为逗号的区域设置下也各占一项、按窗格中的顺序
                 PluginOper oper = (PluginOper)Oper;
                 CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+                int maxPluginCount = oper.MaxPluginCount;
                 try
                 {
                     oper.MaxPluginCount = 30;
@@ -202,7 +203,7 @@ namespace TORREBEX.Core.Tests
                 finally
                 {
                     Thread.CurrentThread.CurrentCulture = culture;
-                    oper.MaxPluginCount = 8;
+                    oper.MaxPluginCount = maxPluginCount;
                 }
             });
         }
