@@ -29,43 +29,43 @@ namespace TORREBEX.Core
 
         #region 属性字段
 
-        private bool kifJeHneio = true;
-        private bool QNVJDIN5il = true;
-        private Color tpnJFbkWuT = Color.FromArgb(56, 64, 66);
-        private Color VxIJkBoltQ = Color.FromArgb(224, 34, 34);
-        private Color qaFJBIa42O = Color.FromArgb(61, 69, 71);
-        private Color lBTJdhIqeo = Color.FromArgb(52, 61, 63);
-        private Color JkZJwneLct = Color.White;
-        private Font UCmJRXw5ZC = new Font("微软雅黑", 9f);
-        private Color cY2Jfag2Ve = Color.FromArgb(246, 246, 246);
-        private Color X5yJGo6GiM = Color.FromArgb(254, 231, 145);
-        private Color aJhJEECyus = Color.FromArgb(68, 68, 68);
-        private Font njRJunjtRd = new Font("微软雅黑", 9f);
-        private int poZJSQAQAR = 2;
-        private int BbDJjif6kt = 150;
-        private bool BDgJAxl3HE;
-        private bool MYdJakx0mA = true;
-        private bool bgKJvt0O86;
+        private bool enableCtrlF4 = true;
+        private bool enableCtrlTab = true;
+        private Color overFlowMenuBackColor = Color.FromArgb(56, 64, 66);
+        private Color overFlowMenuSelectedBackColor = Color.FromArgb(224, 34, 34);
+        private Color overFlowMenuUpSeptalLineColor = Color.FromArgb(61, 69, 71);
+        private Color overFlowMenuDownSeptalLineColor = Color.FromArgb(52, 61, 63);
+        private Color overFlowMenuFontColor = Color.White;
+        private Font overFlowMenuFont = new Font("微软雅黑", 9f);
+        private Color contextMenuBackColor = Color.FromArgb(246, 246, 246);
+        private Color contextMenuSelectedBackColor = Color.FromArgb(254, 231, 145);
+        private Color contextMenuFontColor = Color.FromArgb(68, 68, 68);
+        private Font contextMenuFont = new Font("微软雅黑", 9f);
+        private int tabIntervalWidth = 2;
+        private int tabMaxLength = 150;
+        private bool tabIsFixedLength;
+        private bool showFullScreenButton = true;
+        private bool allowSplitWindowRightMenu;
         private bool autoHideActive;
-        private bool DocJHAG1Gy;
+        private bool isBusy;
         private bool splitterDragging;
-        private bool TjIJ8bDZR1;
-        private int sRwJ7lXD49 = 32;
-        private Color uNmJr0e0Yj = Color.FromArgb(75, 159, 216);
-        private int b9dJ9a0Aw7 = 6;
-        private Color xp9JyMVQkR = Color.FromArgb(75, 159, 216);
-        private bool F7rJVsJs3E = true;
-        private bool NAHJQamCYO = true;
-        private bool j7KJYwjoqt = true;
-        private int gFoJWtMXC7 = 6;
-        private int WhgJTEA55b = 4;
-        private Color XE8J3OUmGG = SystemColors.Control;
-        private bool MFHJifR6Tl = true;
-        private bool ui3JlkFUgE;
-        private bool CGvJ2mJPUi = true;
-        private FloatWindowStyle vccJUIX10o = FloatWindowStyle.Theme;
-        private FloatWindowTheme iCsJ1KUMvv = new FloatWindowTheme();
-        private PluginHost wmmJph0W8x;
+        private bool showFloatWindowLockButton;
+        private int floatWindowCaptionHeight = 32;
+        private Color floatWindowCaptionBackColor = Color.FromArgb(75, 159, 216);
+        private int floatWindowBorderWidth = 6;
+        private Color floatWindowBorderBackColor = Color.FromArgb(75, 159, 216);
+        private bool floatWindowMinimizeBox = true;
+        private bool floatWindowMaximizeBox = true;
+        private bool toolWindowToolButtonVisible = true;
+        private int toolWindowCaptionHeightGap = 6;
+        private int pluginSpliterWidth = 4;
+        private Color pluginSpliterBackColor = SystemColors.Control;
+        private bool doubleClickedPluginToFloat = true;
+        private bool floatWindowSetOwnerMainForm;
+        private bool floatWindowShowInTaskbar = true;
+        private FloatWindowStyle floatWindowStyle = FloatWindowStyle.Theme;
+        private FloatWindowTheme floatWindowTheme = new FloatWindowTheme();
+        private PluginHost pluginHost;
 
         #endregion
 
@@ -106,8 +106,8 @@ namespace TORREBEX.Core
             contentListManager = new DockContentListManager(this);
 
             SuspendLayout();
-            wmmJph0W8x = new PluginHost(this);
-            Controls.Add(wmmJph0W8x);
+            pluginHost = new PluginHost(this);
+            Controls.Add(pluginHost);
             foreach (DockState state in new[] { DockState.Document, DockState.DockBottom, DockState.DockTop, DockState.DockRight, DockState.DockLeft })
             {
                 DockWindow window = new DockWindow(this, state);

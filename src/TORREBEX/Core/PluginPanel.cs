@@ -22,14 +22,14 @@ namespace TORREBEX.Core
         [Description("是否支持Ctrl+F4为关闭插件快捷键")]
         public bool EnableCtrlF4
         {
-            get { return kifJeHneio; }
+            get { return enableCtrlF4; }
             set
             {
                 // Only the flag is stored here. Nothing is laid out or repainted, because the flag
                 // is read when keys are handled.
-                if (value == kifJeHneio)
+                if (value == enableCtrlF4)
                     return;
-                kifJeHneio = value;
+                enableCtrlF4 = value;
             }
         }
 
@@ -40,12 +40,12 @@ namespace TORREBEX.Core
         [DefaultValue(true)]
         public bool EnableCtrlTab
         {
-            get { return QNVJDIN5il; }
+            get { return enableCtrlTab; }
             set
             {
-                if (value == QNVJDIN5il)
+                if (value == enableCtrlTab)
                     return;
-                QNVJDIN5il = value;
+                enableCtrlTab = value;
             }
         }
 
@@ -56,13 +56,13 @@ namespace TORREBEX.Core
         [DefaultValue(typeof(Color), "56, 64, 66")]
         public Color OverFlowMenuBackColor
         {
-            get { return tpnJFbkWuT; }
+            get { return overFlowMenuBackColor; }
             set
             {
                 // Color.Empty is ignored, so the previous color stays in place. The setters for
                 // the menu colors below follow the same rule.
-                if (value != Color.Empty && tpnJFbkWuT != value)
-                    tpnJFbkWuT = value;
+                if (value != Color.Empty && overFlowMenuBackColor != value)
+                    overFlowMenuBackColor = value;
             }
         }
 
@@ -73,11 +73,11 @@ namespace TORREBEX.Core
         [DefaultValue(typeof(Color), "224, 34, 34")]
         public Color OverFlowMenuSelectedBackColor
         {
-            get { return VxIJkBoltQ; }
+            get { return overFlowMenuSelectedBackColor; }
             set
             {
-                if (value != Color.Empty && value != VxIJkBoltQ)
-                    VxIJkBoltQ = value;
+                if (value != Color.Empty && value != overFlowMenuSelectedBackColor)
+                    overFlowMenuSelectedBackColor = value;
             }
         }
 
@@ -88,11 +88,11 @@ namespace TORREBEX.Core
         [DefaultValue(typeof(Color), "61, 69, 71")]
         public Color OverFlowMenuUpSeptalLineColor
         {
-            get { return qaFJBIa42O; }
+            get { return overFlowMenuUpSeptalLineColor; }
             set
             {
-                if (value != Color.Empty && value != qaFJBIa42O)
-                    qaFJBIa42O = value;
+                if (value != Color.Empty && value != overFlowMenuUpSeptalLineColor)
+                    overFlowMenuUpSeptalLineColor = value;
             }
         }
 
@@ -103,11 +103,11 @@ namespace TORREBEX.Core
         [DefaultValue(typeof(Color), "52, 61, 63")]
         public Color OverFlowMenuDownSeptalLineColor
         {
-            get { return lBTJdhIqeo; }
+            get { return overFlowMenuDownSeptalLineColor; }
             set
             {
-                if (value != Color.Empty && value != lBTJdhIqeo)
-                    lBTJdhIqeo = value;
+                if (value != Color.Empty && value != overFlowMenuDownSeptalLineColor)
+                    overFlowMenuDownSeptalLineColor = value;
             }
         }
 
@@ -118,11 +118,11 @@ namespace TORREBEX.Core
         [DefaultValue(typeof(Color), "White")]
         public Color OverFlowMenuFontColor
         {
-            get { return JkZJwneLct; }
+            get { return overFlowMenuFontColor; }
             set
             {
-                if (value != Color.Empty && value != JkZJwneLct)
-                    JkZJwneLct = value;
+                if (value != Color.Empty && value != overFlowMenuFontColor)
+                    overFlowMenuFontColor = value;
             }
         }
 
@@ -133,12 +133,12 @@ namespace TORREBEX.Core
         [DefaultValue(typeof(Font), "微软雅黑, 9pt")]
         public Font OverFlowMenuFont
         {
-            get { return UCmJRXw5ZC; }
+            get { return overFlowMenuFont; }
             set
             {
                 // A null font is ignored, and so is a font equal to the current one.
-                if (value != null && !value.Equals(UCmJRXw5ZC))
-                    UCmJRXw5ZC = value;
+                if (value != null && !value.Equals(overFlowMenuFont))
+                    overFlowMenuFont = value;
             }
         }
 
@@ -149,11 +149,11 @@ namespace TORREBEX.Core
         [DefaultValue(typeof(Color), "246, 246, 246")]
         public Color ContextMenuBackColor
         {
-            get { return cY2Jfag2Ve; }
+            get { return contextMenuBackColor; }
             set
             {
-                if (value != Color.Empty && value != cY2Jfag2Ve)
-                    cY2Jfag2Ve = value;
+                if (value != Color.Empty && value != contextMenuBackColor)
+                    contextMenuBackColor = value;
             }
         }
 
@@ -164,11 +164,11 @@ namespace TORREBEX.Core
         [DefaultValue(typeof(Color), "254, 231, 145")]
         public Color ContextMenuSelectedBackColor
         {
-            get { return X5yJGo6GiM; }
+            get { return contextMenuSelectedBackColor; }
             set
             {
-                if (value != Color.Empty && value != X5yJGo6GiM)
-                    X5yJGo6GiM = value;
+                if (value != Color.Empty && value != contextMenuSelectedBackColor)
+                    contextMenuSelectedBackColor = value;
             }
         }
 
@@ -179,11 +179,11 @@ namespace TORREBEX.Core
         [DefaultValue(typeof(Color), "68, 68, 68")]
         public Color ContextMenuFontColor
         {
-            get { return aJhJEECyus; }
+            get { return contextMenuFontColor; }
             set
             {
-                if (value != Color.Empty && value != aJhJEECyus)
-                    aJhJEECyus = value;
+                if (value != Color.Empty && value != contextMenuFontColor)
+                    contextMenuFontColor = value;
             }
         }
 
@@ -194,11 +194,11 @@ namespace TORREBEX.Core
         [DefaultValue(typeof(Font), "微软雅黑, 9pt")]
         public Font ContextMenuFont
         {
-            get { return njRJunjtRd; }
+            get { return contextMenuFont; }
             set
             {
-                if (value != null && !value.Equals(njRJunjtRd))
-                    njRJunjtRd = value;
+                if (value != null && !value.Equals(contextMenuFont))
+                    contextMenuFont = value;
             }
         }
 
@@ -209,19 +209,19 @@ namespace TORREBEX.Core
         [DefaultValue(2)]
         public int TabIntervalWidth
         {
-            get { return poZJSQAQAR; }
+            get { return tabIntervalWidth; }
             set
             {
                 // Negative values reset the width to the default of 2 instead of being rejected.
                 // Setting the current value again does nothing and triggers no repaint.
-                if (value >= 0 && value != poZJSQAQAR)
+                if (value >= 0 && value != tabIntervalWidth)
                 {
-                    poZJSQAQAR = value;
+                    tabIntervalWidth = value;
                     Refresh();
                 }
                 else if (value < 0)
                 {
-                    poZJSQAQAR = 2;
+                    tabIntervalWidth = 2;
                     Refresh();
                 }
             }
@@ -234,19 +234,19 @@ namespace TORREBEX.Core
         [DefaultValue(150)]
         public int TabMaxLength
         {
-            get { return BbDJjif6kt; }
+            get { return tabMaxLength; }
             set
             {
                 // Values below 50 are raised to 50, so 30 is stored as 50. Each time a value below
                 // 50 is set, the panel repaints, even when the stored value is already 50.
-                if (value >= 50 && value != BbDJjif6kt)
+                if (value >= 50 && value != tabMaxLength)
                 {
-                    BbDJjif6kt = value;
+                    tabMaxLength = value;
                     Refresh();
                 }
                 else if (value < 50)
                 {
-                    BbDJjif6kt = 50;
+                    tabMaxLength = 50;
                     Refresh();
                 }
             }
@@ -258,12 +258,12 @@ namespace TORREBEX.Core
         [DefaultValue(false)]
         public bool TabIsFixedLength
         {
-            get { return BDgJAxl3HE; }
+            get { return tabIsFixedLength; }
             set
             {
-                if (value != BDgJAxl3HE)
+                if (value != tabIsFixedLength)
                 {
-                    BDgJAxl3HE = value;
+                    tabIsFixedLength = value;
                     Refresh();
                 }
             }
@@ -277,12 +277,12 @@ namespace TORREBEX.Core
         [DefaultValue(true)]
         public bool ShowFullScreenButton
         {
-            get { return MYdJakx0mA; }
+            get { return showFullScreenButton; }
             set
             {
-                if (value != MYdJakx0mA)
+                if (value != showFullScreenButton)
                 {
-                    MYdJakx0mA = value;
+                    showFullScreenButton = value;
                     // The full-screen button sits in each pane's tab strip, so the strips must lay
                     // out again to add or remove it.
                     foreach (DockPane pane in Panes)
@@ -296,8 +296,8 @@ namespace TORREBEX.Core
         /// </summary>
         internal bool AllowSplitWindowRightMenu
         {
-            get { return bgKJvt0O86; }
-            set { bgKJvt0O86 = value; }
+            get { return allowSplitWindowRightMenu; }
+            set { allowSplitWindowRightMenu = value; }
         }
 
         internal bool AutoHideActive
@@ -308,8 +308,8 @@ namespace TORREBEX.Core
 
         internal bool IsBusy
         {
-            get { return DocJHAG1Gy; }
-            set { DocJHAG1Gy = value; }
+            get { return isBusy; }
+            set { isBusy = value; }
         }
 
         internal bool SplitterDragging
@@ -342,20 +342,20 @@ namespace TORREBEX.Core
         [Description("浮动窗口是否显示锁定按钮,如果设置FloatWindowStyle=Native,此属性不可用")]
         public bool ShowFloatWindowLockButton
         {
-            get { return TjIJ8bDZR1; }
+            get { return showFloatWindowLockButton; }
             set
             {
-                if (value == TjIJ8bDZR1)
+                if (value == showFloatWindowLockButton)
                     return;
 
                 // The new value is stored before open float windows are updated, so windows
                 // created later and windows updated now use the same value.
-                TjIJ8bDZR1 = value;
+                showFloatWindowLockButton = value;
                 foreach (DockPane pane in Panes)
                 {
                     // Panes that are not floating have no float window and are skipped.
                     if (pane.FloatWindow != null)
-                        SetPropertyValue(pane.FloatWindow, "ShowLock", TjIJ8bDZR1);
+                        SetPropertyValue(pane.FloatWindow, "ShowLock", showFloatWindowLockButton);
                 }
             }
         }
@@ -367,18 +367,18 @@ namespace TORREBEX.Core
         [DefaultValue(32)]
         public int FloatWindowCaptionHeight
         {
-            get { return sRwJ7lXD49; }
+            get { return floatWindowCaptionHeight; }
             set
             {
                 // Zero and negative heights are ignored silently, and the previous height stays in
                 // place. This holds even though the description allows 0.
-                if (value == sRwJ7lXD49 || value <= 0)
+                if (value == floatWindowCaptionHeight || value <= 0)
                     return;
-                sRwJ7lXD49 = value;
+                floatWindowCaptionHeight = value;
                 foreach (DockPane pane in Panes)
                 {
                     if (pane.FloatWindow != null)
-                        SetPropertyValue(pane.FloatWindow, "CaptionHeight", sRwJ7lXD49);
+                        SetPropertyValue(pane.FloatWindow, "CaptionHeight", floatWindowCaptionHeight);
                 }
             }
         }
@@ -390,16 +390,16 @@ namespace TORREBEX.Core
         [Description("浮动窗口标题栏背景颜色,如果设置FloatWindowStyle=Native,此属性不可用")]
         public Color FloatWindowCaptionBackColor
         {
-            get { return uNmJr0e0Yj; }
+            get { return floatWindowCaptionBackColor; }
             set
             {
-                if (value == uNmJr0e0Yj || value == Color.Empty)
+                if (value == floatWindowCaptionBackColor || value == Color.Empty)
                     return;
-                uNmJr0e0Yj = value;
+                floatWindowCaptionBackColor = value;
                 foreach (DockPane pane in Panes)
                 {
                     if (pane.FloatWindow != null)
-                        SetPropertyValue(pane.FloatWindow, "CaptionBackColor", uNmJr0e0Yj);
+                        SetPropertyValue(pane.FloatWindow, "CaptionBackColor", floatWindowCaptionBackColor);
                 }
             }
         }
@@ -411,18 +411,18 @@ namespace TORREBEX.Core
         [Description("浮动窗口边框宽度,如果设置FloatWindowStyle=Native,此属性不可用")]
         public int FloatWindowBorderWidth
         {
-            get { return b9dJ9a0Aw7; }
+            get { return floatWindowBorderWidth; }
             set
             {
                 // Zero and negative widths are ignored silently, and the previous width stays in
                 // place.
-                if (value == b9dJ9a0Aw7 || value <= 0)
+                if (value == floatWindowBorderWidth || value <= 0)
                     return;
-                b9dJ9a0Aw7 = value;
+                floatWindowBorderWidth = value;
                 foreach (DockPane pane in Panes)
                 {
                     if (pane.FloatWindow != null)
-                        SetPropertyValue(pane.FloatWindow, "BorderWidth", b9dJ9a0Aw7);
+                        SetPropertyValue(pane.FloatWindow, "BorderWidth", floatWindowBorderWidth);
                 }
             }
         }
@@ -434,16 +434,16 @@ namespace TORREBEX.Core
         [DefaultValue(typeof(Color), "75, 159, 216")]
         public Color FloatWindowBorderBackColor
         {
-            get { return xp9JyMVQkR; }
+            get { return floatWindowBorderBackColor; }
             set
             {
-                if (value == xp9JyMVQkR || value == Color.Empty)
+                if (value == floatWindowBorderBackColor || value == Color.Empty)
                     return;
-                xp9JyMVQkR = value;
+                floatWindowBorderBackColor = value;
                 foreach (DockPane pane in Panes)
                 {
                     if (pane.FloatWindow != null)
-                        SetPropertyValue(pane.FloatWindow, "BorderBackColor", xp9JyMVQkR);
+                        SetPropertyValue(pane.FloatWindow, "BorderBackColor", floatWindowBorderBackColor);
                 }
             }
         }
@@ -455,18 +455,18 @@ namespace TORREBEX.Core
         [DefaultValue(true)]
         public bool FloatWindowMinimizeBox
         {
-            get { return F7rJVsJs3E; }
+            get { return floatWindowMinimizeBox; }
             set
             {
-                if (value == F7rJVsJs3E)
+                if (value == floatWindowMinimizeBox)
                     return;
-                F7rJVsJs3E = value;
+                floatWindowMinimizeBox = value;
                 foreach (DockPane pane in Panes)
                 {
                     // Minimize and maximize boxes are standard Form properties, so they are set
                     // directly instead of through reflection.
                     if (pane.FloatWindow != null)
-                        pane.FloatWindow.MinimizeBox = F7rJVsJs3E;
+                        pane.FloatWindow.MinimizeBox = floatWindowMinimizeBox;
                 }
             }
         }
@@ -478,17 +478,17 @@ namespace TORREBEX.Core
         [Description("是否在浮动窗体的标题栏中显示“最大化”按钮")]
         public bool FloatWindowMaximizeBox
         {
-            get { return NAHJQamCYO; }
+            get { return floatWindowMaximizeBox; }
             set
             {
-                if (value == NAHJQamCYO)
+                if (value == floatWindowMaximizeBox)
                     return;
 
-                NAHJQamCYO = value;
+                floatWindowMaximizeBox = value;
                 foreach (DockPane pane in Panes)
                 {
                     if (pane.FloatWindow != null)
-                        pane.FloatWindow.MaximizeBox = NAHJQamCYO;
+                        pane.FloatWindow.MaximizeBox = floatWindowMaximizeBox;
                 }
             }
         }
@@ -502,12 +502,12 @@ namespace TORREBEX.Core
         [DefaultValue(true)]
         public bool ToolWindowToolButtonVisible
         {
-            get { return j7KJYwjoqt; }
+            get { return toolWindowToolButtonVisible; }
             set
             {
-                if (value == j7KJYwjoqt)
+                if (value == toolWindowToolButtonVisible)
                     return;
-                j7KJYwjoqt = value;
+                toolWindowToolButtonVisible = value;
                 // Button visibility changes the tab strip layout, so each pane's strip is laid out
                 // again.
                 foreach (DockPane pane in Panes)
@@ -522,15 +522,15 @@ namespace TORREBEX.Core
         [DefaultValue(6)]
         public int ToolWindowCaptionHeightGap
         {
-            get { return gFoJWtMXC7; }
+            get { return toolWindowCaptionHeightGap; }
             set
             {
                 // Negative gaps are ignored. A gap of 0 is valid and means no caption is drawn.
-                if (value == gFoJWtMXC7)
+                if (value == toolWindowCaptionHeightGap)
                     return;
                 if (value < 0)
                     return;
-                gFoJWtMXC7 = value;
+                toolWindowCaptionHeightGap = value;
                 // The caption gap changes pane geometry, so each pane is laid out again, not just
                 // repainted.
                 foreach (DockPane pane in Panes)
@@ -545,15 +545,15 @@ namespace TORREBEX.Core
         [Description("获取或设置插件之间间隔线宽度")]
         public int PluginSpliterWidth
         {
-            get { return WhgJTEA55b; }
+            get { return pluginSpliterWidth; }
             set
             {
                 // Zero and negative widths are ignored. A valid change lays out panes, dock
                 // windows, float windows and finally this panel, because splitters affect the size
                 // of all of them.
-                if (value == WhgJTEA55b || value <= 0)
+                if (value == pluginSpliterWidth || value <= 0)
                     return;
-                WhgJTEA55b = value;
+                pluginSpliterWidth = value;
                 foreach (DockPane pane in Panes)
                     pane.PerformLayout();
                 foreach (DockWindow window in DockWindows)
@@ -571,14 +571,14 @@ namespace TORREBEX.Core
         [DefaultValue(typeof(Color), "Control")]
         public Color PluginSpliterBackColor
         {
-            get { return XE8J3OUmGG; }
+            get { return pluginSpliterBackColor; }
             set
             {
                 // Color.Empty is ignored. Panes, dock windows and the panel only need a repaint
                 // for a color change, but float windows are laid out again.
-                if (value == XE8J3OUmGG || value == Color.Empty)
+                if (value == pluginSpliterBackColor || value == Color.Empty)
                     return;
-                XE8J3OUmGG = value;
+                pluginSpliterBackColor = value;
                 foreach (DockPane pane in Panes)
                     pane.Refresh();
 
@@ -597,8 +597,8 @@ namespace TORREBEX.Core
         [DefaultValue(true)]
         public bool DoubleClickedPluginToFloat
         {
-            get { return MFHJifR6Tl; }
-            set { MFHJifR6Tl = value; }
+            get { return doubleClickedPluginToFloat; }
+            set { doubleClickedPluginToFloat = value; }
         }
 
         /// <summary>
@@ -608,8 +608,8 @@ namespace TORREBEX.Core
         [DefaultValue(false)]
         public bool FloatWindowSetOwnerMainForm
         {
-            get { return ui3JlkFUgE; }
-            set { ui3JlkFUgE = value; }
+            get { return floatWindowSetOwnerMainForm; }
+            set { floatWindowSetOwnerMainForm = value; }
         }
 
         /// <summary>
@@ -619,8 +619,8 @@ namespace TORREBEX.Core
         [DefaultValue(true)]
         public bool FloatWindowShowInTaskbar
         {
-            get { return CGvJ2mJPUi; }
-            set { CGvJ2mJPUi = value; }
+            get { return floatWindowShowInTaskbar; }
+            set { floatWindowShowInTaskbar = value; }
         }
 
         /// <summary>
@@ -630,11 +630,11 @@ namespace TORREBEX.Core
         [Description("浮动窗口样式,Native:原生默认窗体,Theme:主题样式窗体")]
         public FloatWindowStyle FloatWindowStyle
         {
-            get { return vccJUIX10o; }
+            get { return floatWindowStyle; }
             // Changing the style is only stored. Float windows that are already open are not
             // rebuilt.
             set
-            { vccJUIX10o = value; }
+            { floatWindowStyle = value; }
         }
 
         /// <summary>
@@ -645,19 +645,19 @@ namespace TORREBEX.Core
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public FloatWindowTheme FloatWindowTheme
         {
-            get { return iCsJ1KUMvv; }
+            get { return floatWindowTheme; }
             set
-            { iCsJ1KUMvv = value; }
+            { floatWindowTheme = value; }
         }
 
         private PluginHost Host
         {
-            get { return wmmJph0W8x; }
+            get { return pluginHost; }
         }
 
         internal Control HostControl
         {
-            get { return wmmJph0W8x; }
+            get { return pluginHost; }
         }
 
         internal void RefreshHost()
