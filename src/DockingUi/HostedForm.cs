@@ -32,7 +32,6 @@ namespace DockingUi
     private bool overflowMenuShown;
     private System.Windows.Forms.ToolStripItem hoveredMenuItem;
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     protected internal override TORREBEX.Core.DockPaneStripBase.Tab CreateTab(
       TORREBEX.Core.IDockContent content)
     {
@@ -40,23 +39,17 @@ namespace DockingUi
       return (TORREBEX.Core.DockPaneStripBase.Tab) new HostedForm.DockPaneTab(content);
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private System.Collections.Generic.List<HostedForm.DockPaneTab> VisibleTabs()
     {
       return this.visibleTabs;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private void SetVisibleTabs(
       System.Collections.Generic.List<HostedForm.DockPaneTab> tabs)
     {
       this.visibleTabs = tabs;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private System.Drawing.Rectangle TabStripRectangle()
     {
       if (this.Appearance == TORREBEX.Core.DockPane.AppearanceStyle.Document)
@@ -64,16 +57,12 @@ namespace DockingUi
       return this.ToolWindowStripRectangle();
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private System.Drawing.Rectangle ToolWindowStripRectangle()
     {
       System.Drawing.Rectangle clientRectangle = this.ClientRectangle;
       return new System.Drawing.Rectangle(clientRectangle.X, clientRectangle.Top + HostedForm.ToolWindowStripTopGap(), clientRectangle.Width, clientRectangle.Height - HostedForm.ToolWindowStripTopGap() - HostedForm.StripBottomGap());
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private System.Drawing.Rectangle DocumentStripRectangle()
     {
       System.Drawing.Rectangle clientRectangle = this.ClientRectangle;
@@ -81,8 +70,6 @@ namespace DockingUi
       return new System.Drawing.Rectangle(clientRectangle.X, clientRectangle.Top + this.DockPane.DockPanel.DocumentStripGapTop, clientRectangle.Width, clientRectangle.Height - this.DockPane.DockPanel.DocumentStripGapTop - HostedForm.StripBottomGap());
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private System.Drawing.Rectangle TabsRectangle()
     {
       // Tool-window tabs use the whole strip; there are no buttons.
@@ -101,15 +88,11 @@ namespace DockingUi
       return new System.Drawing.Rectangle(left, y, tabsWidth, height);
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     internal System.Windows.Forms.ContextMenuStrip OverflowMenu()
     {
       return this.overflowMenu;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private static System.Drawing.Bitmap FullScreenHoverImage()
     {
       if (HostedForm.fullScreenHoverImage == null)
@@ -117,8 +100,6 @@ namespace DockingUi
       return HostedForm.fullScreenHoverImage;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private static System.Drawing.Bitmap FullScreenImage()
     {
       if (HostedForm.fullScreenImage == null)
@@ -126,8 +107,6 @@ namespace DockingUi
       return HostedForm.fullScreenImage;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private static System.Drawing.Bitmap CancelFullScreenHoverImage()
     {
       if (HostedForm.cancelFullScreenHoverImage == null)
@@ -135,8 +114,6 @@ namespace DockingUi
       return HostedForm.cancelFullScreenHoverImage;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private static System.Drawing.Bitmap CancelFullScreenImage()
     {
       if (HostedForm.cancelFullScreenImage == null)
@@ -144,8 +121,6 @@ namespace DockingUi
       return HostedForm.cancelFullScreenImage;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private HostedForm.StripButton FullScreenButton()
     {
       // Created once, on first use, so the Click handler and the child-control registration are
@@ -186,7 +161,6 @@ namespace DockingUi
       return this.fullScreenButton;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private void FullScreenButton_Click(object sender, System.EventArgs e)
     {
       // The pane's own panel is the target when it has one. Otherwise the sender is used if it is
@@ -307,8 +281,6 @@ namespace DockingUi
       }
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private static System.Drawing.Bitmap OverflowImage()
     {
       if (HostedForm.overflowImage == null)
@@ -316,8 +288,6 @@ namespace DockingUi
       return HostedForm.overflowImage;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private static System.Drawing.Bitmap OverflowCheckedHoverImage()
     {
       if (HostedForm.overflowCheckedHoverImage == null)
@@ -325,8 +295,6 @@ namespace DockingUi
       return HostedForm.overflowCheckedHoverImage;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private static System.Drawing.Bitmap OverflowCheckedImage()
     {
       if (HostedForm.overflowCheckedImage == null)
@@ -334,8 +302,6 @@ namespace DockingUi
       return HostedForm.overflowCheckedImage;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private HostedForm.StripButton OverflowButton()
     {
       if (this.overflowButton == null)
@@ -356,8 +322,6 @@ namespace DockingUi
       return this.overflowButton;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private static System.Drawing.Drawing2D.GraphicsPath TabPath()
     {
       // The outline builders call this repeatedly and rely on getting the same path each time: the
@@ -366,22 +330,16 @@ namespace DockingUi
       return PathFactory.GetSharedPath();
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private System.ComponentModel.IContainer ComponentContainer()
     {
       return this.components;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     public System.Drawing.Font TabFont()
     {
       return this.DockPane.DockPanel.Skin.DockPaneStripSkin.TextFont;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private System.Drawing.Font BoldFont()
     {
       // Returns null once the control is disposed, so callers must cope with a null font after
@@ -405,15 +363,11 @@ namespace DockingUi
       return this.boldFont;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private int StartDisplayingTab()
     {
       return this.startDisplayingTab;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private void SetStartDisplayingTab(int index)
     {
       this.startDisplayingTab = index;
@@ -422,36 +376,26 @@ namespace DockingUi
       this.Invalidate();
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private int EndDisplayingTab()
     {
       return this.endDisplayingTab;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private void SetEndDisplayingTab(int index)
     {
       this.endDisplayingTab = index;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private int FirstDisplayingTab()
     {
       return this.firstDisplayingTab;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private void SetFirstDisplayingTab(int index)
     {
       this.firstDisplayingTab = index;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private void SetDocumentTabsOverflow(bool overflow)
     {
       // Called from every paint through CalculateDocumentTabs. Acting only on a change keeps
@@ -471,99 +415,71 @@ namespace DockingUi
       }
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private static int ToolWindowStripTopGap()
     {
       return 0;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private static int StripBottomGap()
     {
       return 0;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private static int ToolWindowTabStripLeftGap()
     {
       return 0;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private static int ToolWindowTabStripRightGap()
     {
       return 0;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private static int ToolWindowImageHeight()
     {
       return 16;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private static int ToolWindowImageWidth()
     {
       return 16;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private static int ToolWindowImageTopGap()
     {
       return 3;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private static int ToolWindowImageBottomGap()
     {
       return 1;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private static int ToolWindowImageLeftGap()
     {
       return 2;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private static int ToolWindowImageRightGap()
     {
       return 0;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private static int ToolWindowTextRightGap()
     {
       return 3;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private static int ToolWindowSeparatorTopGap()
     {
       return 3;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private static int ToolWindowSeparatorBottomGap()
     {
       return 3;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private System.Windows.Forms.TextFormatFlags ToolWindowTextFormat()
     {
       System.Windows.Forms.TextFormatFlags textFormatFlags = System.Windows.Forms.TextFormatFlags.EndEllipsis | System.Windows.Forms.TextFormatFlags.HorizontalCenter | System.Windows.Forms.TextFormatFlags.SingleLine | System.Windows.Forms.TextFormatFlags.VerticalCenter;
@@ -574,15 +490,11 @@ namespace DockingUi
       return textFormatFlags;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private static int DocumentTabBottomGap()
     {
       return 0;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private System.Windows.Forms.TextFormatFlags DocumentTextFormat()
     {
       System.Windows.Forms.TextFormatFlags textFormatFlags = System.Windows.Forms.TextFormatFlags.EndEllipsis | System.Windows.Forms.TextFormatFlags.HorizontalCenter | System.Windows.Forms.TextFormatFlags.SingleLine | System.Windows.Forms.TextFormatFlags.VerticalCenter;
@@ -591,147 +503,106 @@ namespace DockingUi
       return textFormatFlags;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private static int DocumentTabMaxWidth()
     {
       return 200;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private static int DocumentButtonTopGap()
     {
       return 6;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private static int DocumentButtonBottomGap()
     {
       return 6;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private static int DocumentButtonGapBetween()
     {
       return 20;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private static int DocumentButtonRightGap()
     {
       return 15;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private static int DocumentTabLeftGap()
     {
       return 0;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private static int DocumentTabRightGap()
     {
       return 3;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private static int DocumentIconLeftGap()
     {
       return 8;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private static int DocumentIconRightGap()
     {
       return 0;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private static int DocumentIconWidth()
     {
       return 16;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private static int DocumentIconHeight()
     {
       return 16;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private static int DocumentTextLeftGap()
     {
       return 5;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private static int DocumentTextRightGap()
     {
       return 2;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private static int DocumentCloseBottomGap()
     {
       return 6;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private static int CloseButtonLeftGap()
     {
       return 5;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private static int CloseButtonRightGap()
     {
       return 8;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private static int CloseButtonHeight()
     {
       return 16;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private static int CloseButtonWidth()
     {
       return 16;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private static System.Drawing.Pen OutlineInnerPen()
     {
       return System.Drawing.SystemPens.GrayText;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    [System.Runtime.CompilerServices.SpecialName]
     private static System.Drawing.Pen OutlineOuterPen()
     {
       return System.Drawing.SystemPens.ControlDarkDark;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public HostedForm(TORREBEX.Core.DockPane pane)
       : base(pane)
     {
@@ -770,7 +641,6 @@ namespace DockingUi
       this.DockPane.DockPanel.FullScreenRequested += new System.EventHandler<System.EventArgs>(this.DockPanel_FullScreenRequested);
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private void DockPanel_FullScreenRequested(object sender, System.EventArgs e)
     {
       try
@@ -786,7 +656,6 @@ namespace DockingUi
       }
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     protected override void Dispose(bool disposing)
     {
       if (disposing)
@@ -808,7 +677,6 @@ namespace DockingUi
       base.Dispose(disposing);
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     protected internal override int MeasureHeight()
     {
       if (this.Appearance == TORREBEX.Core.DockPane.AppearanceStyle.ToolWindow)
@@ -816,7 +684,6 @@ namespace DockingUi
       return this.MeasureDocumentHeight();
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private int MeasureToolWindowHeight()
     {
       // A height of 0 hides the strip for auto-hide panes and for a single tool window.
@@ -826,7 +693,6 @@ namespace DockingUi
       return System.Math.Max(this.TabFont().Height, HostedForm.ToolWindowImageHeight() + HostedForm.ToolWindowImageTopGap() + HostedForm.ToolWindowImageBottomGap()) + this.DockPane.DockPanel.ToolWindowStripGapTop + HostedForm.StripBottomGap();
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private int MeasureDocumentHeight()
     {
       // Example: a 15 px font, DocumentTabGapTop of 4 and a 16 px button give max(19, 16 + 6 + 6)
@@ -835,7 +701,6 @@ namespace DockingUi
       return System.Math.Max(this.TabFont().Height + this.DockPane.DockPanel.DocumentTabGapTop, this.FullScreenButton().ButtonHeight() + HostedForm.DocumentButtonTopGap() + HostedForm.DocumentButtonBottomGap()) + HostedForm.DocumentTabBottomGap() + this.DockPane.DockPanel.DocumentStripGapTop;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     protected override void OnPaint(System.Windows.Forms.PaintEventArgs e)
     {
       e.Graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
@@ -919,14 +784,12 @@ namespace DockingUi
       this.DrawTabStrip(e.Graphics);
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     protected override void OnRefreshChanges()
     {
       this.SetInertButtons();
       this.Invalidate();
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     protected internal override System.Drawing.Drawing2D.GraphicsPath GetOutline(
       int index)
     {
@@ -935,7 +798,6 @@ namespace DockingUi
       return this.GetToolWindowOutline(index);
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private System.Drawing.Drawing2D.GraphicsPath GetDocumentOutline(int index)
     {
       System.Drawing.Rectangle tabRect = this.TabRectangle(index);
@@ -972,7 +834,6 @@ namespace DockingUi
       return path;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private System.Drawing.Drawing2D.GraphicsPath GetToolWindowOutline(int index)
     {
       System.Drawing.Rectangle tabRect = this.TabRectangle(index);
@@ -992,7 +853,6 @@ namespace DockingUi
       return path;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private void CalculateTabs()
     {
       if (this.Appearance == TORREBEX.Core.DockPane.AppearanceStyle.ToolWindow)
@@ -1001,7 +861,6 @@ namespace DockingUi
         this.CalculateDocumentTabs();
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private void CalculateToolWindowTabs()
     {
       if (this.GetTabs().Count <= 1 || this.DockPane.IsAutoHide)
@@ -1073,7 +932,6 @@ namespace DockingUi
       }
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private bool CalculateDocumentTab(System.Drawing.Rectangle rectTabStrip, ref int x, int index)
     {
       bool overflow = false;
@@ -1106,7 +964,6 @@ namespace DockingUi
       return overflow;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private void CalculateDocumentTabs()
     {
       // A start index left over from a longer tab list is reset to the first tab.
@@ -1173,7 +1030,6 @@ namespace DockingUi
       this.SetDocumentTabsOverflow(overflow);
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     protected internal override void EnsureTabVisible(TORREBEX.Core.IDockContent content)
     {
       if (this.Appearance != TORREBEX.Core.DockPane.AppearanceStyle.Document || !this.GetTabs().ContainsContent(content))
@@ -1183,7 +1039,6 @@ namespace DockingUi
       this.EnsureDocumentTabVisible(content, true);
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private bool EnsureDocumentTabVisible(TORREBEX.Core.IDockContent content, bool repaint)
     {
       int index = this.GetTabs().IndexOfContent(content);
@@ -1201,7 +1056,6 @@ namespace DockingUi
       return true;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private int GetMaxTabWidth(int index)
     {
       if (this.Appearance == TORREBEX.Core.DockPane.AppearanceStyle.ToolWindow)
@@ -1209,7 +1063,6 @@ namespace DockingUi
       return this.GetDocumentTabMaxWidth(index);
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private int GetToolWindowTabMaxWidth(int index)
     {
       if (this.DockPane.DockPanel.TabIsFixedLength)
@@ -1224,7 +1077,6 @@ namespace DockingUi
       return width;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private int GetDocumentTabMaxWidth(int index)
     {
       // A fixed-length setting skips measuring; CalculateDocumentTab still caps the result at 200.
@@ -1244,7 +1096,6 @@ namespace DockingUi
       return width + HostedForm.CloseButtonLeftGap() + HostedForm.CloseButtonWidth() + HostedForm.CloseButtonRightGap();
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private void DrawTabStrip(System.Drawing.Graphics g)
     {
       if (this.Appearance == TORREBEX.Core.DockPane.AppearanceStyle.Document)
@@ -1253,7 +1104,6 @@ namespace DockingUi
         this.DrawToolWindowTabStrip(g);
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private void DrawDocumentTabStrip(System.Drawing.Graphics g)
     {
       // Rebuilt on every draw. OverflowItem_Click and the inactive-tab paint index read it, and
@@ -1301,7 +1151,6 @@ namespace DockingUi
       this.DrawTab(g, tabActive, tabRect);
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private void DrawToolWindowTabStrip(System.Drawing.Graphics g)
     {
       System.Drawing.Rectangle stripRect = this.TabStripRectangle();
@@ -1311,7 +1160,6 @@ namespace DockingUi
         this.DrawTab(g, this.GetTabs().TabAt(index) as HostedForm.DockPaneTab, this.TabRectangle(index));
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     internal System.Drawing.Rectangle TabRectangle(int index)
     {
       if (this.Appearance == TORREBEX.Core.DockPane.AppearanceStyle.ToolWindow)
@@ -1319,7 +1167,6 @@ namespace DockingUi
       return this.DocumentTabRectangle(index);
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private System.Drawing.Rectangle ToolWindowTabRectangle(int index)
     {
       System.Drawing.Rectangle stripRect = this.TabStripRectangle();
@@ -1327,7 +1174,6 @@ namespace DockingUi
       return new System.Drawing.Rectangle(tab.TabX(), stripRect.Y, tab.TabWidth(), stripRect.Height);
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private System.Drawing.Rectangle DocumentTabRectangle(int index)
     {
       System.Drawing.Rectangle stripRect = this.TabStripRectangle();
@@ -1342,7 +1188,6 @@ namespace DockingUi
       return rectangle;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private void DrawTab(
       System.Drawing.Graphics g,
       HostedForm.DockPaneTab tab,
@@ -1354,7 +1199,6 @@ namespace DockingUi
         this.DrawDocumentTab(g, tab, rect);
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private System.Drawing.Drawing2D.GraphicsPath GetTabOutline(
       TORREBEX.Core.DockPaneStripBase.Tab tab,
       bool rtlTransform,
@@ -1367,7 +1211,6 @@ namespace DockingUi
       return this.GetDocumentTabOutline(tab, rtlTransform, toScreen, false, calculateTransparentArea, g);
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private System.Drawing.Drawing2D.GraphicsPath GetToolWindowTabOutline(
       TORREBEX.Core.DockPaneStripBase.Tab tab,
       bool rtlTransform,
@@ -1384,7 +1227,6 @@ namespace DockingUi
       return HostedForm.TabPath();
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private System.Drawing.Drawing2D.GraphicsPath GetDocumentTabOutline(
       TORREBEX.Core.DockPaneStripBase.Tab tab,
       bool rtlTransform,
@@ -1588,7 +1430,6 @@ namespace DockingUi
       return HostedForm.TabPath();
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private void DrawToolWindowTab(
       System.Drawing.Graphics g,
       HostedForm.DockPaneTab tab,
@@ -1689,7 +1530,6 @@ namespace DockingUi
         g.DrawImage((System.Drawing.Image) Ui.Images.ImageResources2.GetCloseBitmap(), rtlCloseRect);
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private int TextClipRight()
     {
       // Reads the button fields directly. Both buttons exist once TabsRectangle has run, which
@@ -1720,7 +1560,6 @@ namespace DockingUi
       return clipRight;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private void DrawDocumentTab(
       System.Drawing.Graphics g,
       HostedForm.DockPaneTab tab,
@@ -1944,7 +1783,6 @@ namespace DockingUi
       g.DrawImage((System.Drawing.Image) rightBitmap, rightRect);
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     protected override void OnMouseMove(System.Windows.Forms.MouseEventArgs e)
     {
       if (this.DockPane.Contents.Count < 1)
@@ -2108,7 +1946,6 @@ namespace DockingUi
       base.OnMouseMove(e);
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     protected override void OnMouseLeave(System.EventArgs e)
     {
       base.OnMouseLeave(e);
@@ -2120,7 +1957,6 @@ namespace DockingUi
       this.Invalidate(this.lastHoveredTabRect);
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     protected override void OnMouseUp(System.Windows.Forms.MouseEventArgs e)
     {
       base.OnMouseUp(e);
@@ -2152,7 +1988,6 @@ namespace DockingUi
     /// Returns true only when the press lands on a tab's close button, after drawing the pressed
     /// image and recording the content for OnMouseUp. Exceptions are logged and reported as false.
     /// </summary>
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     internal bool TryPressCloseButton(System.Drawing.Point screenPoint)
     {
       try
@@ -2201,7 +2036,6 @@ namespace DockingUi
       }
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private void DockPanel_CancelFullScreenRequested(object sender, System.EventArgs e)
     {
       try
@@ -2217,7 +2051,6 @@ namespace DockingUi
       }
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private void DockPanel_OutsideClicked(object sender, System.EventArgs e)
     {
       try
@@ -2237,7 +2070,6 @@ namespace DockingUi
       }
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private void OverflowButton_Click(object sender, System.EventArgs e)
     {
       System.Windows.Forms.ContextMenuStrip menu = this.OverflowMenu();
@@ -2297,7 +2129,6 @@ namespace DockingUi
       menu.Show((System.Windows.Forms.Control) this.OverflowButton(), x, y);
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private void OverflowMenu_VisibleChanged(object sender, System.EventArgs e)
     {
       if (this.OverflowMenu().Visible)
@@ -2314,7 +2145,6 @@ namespace DockingUi
       this.Invalidate();
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private void OverflowMenu_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
     {
       System.Windows.Forms.ContextMenuStrip contextMenuStrip = sender as System.Windows.Forms.ContextMenuStrip;
@@ -2329,7 +2159,6 @@ namespace DockingUi
         this.DockPane.DockPanel.OnOverflowMenuPaint(sender, e);
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private void OverflowItem_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
     {
       System.Windows.Forms.ToolStripItem toolStripItem = sender as System.Windows.Forms.ToolStripItem;
@@ -2357,13 +2186,11 @@ namespace DockingUi
         this.DockPane.DockPanel.OnOverflowItemPaint(sender, e);
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private void OverflowItem_MouseLeave(object sender, System.EventArgs e)
     {
       this.hoveredMenuItem = (System.Windows.Forms.ToolStripItem) null;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private void OverflowItem_MouseEnter(object sender, System.EventArgs e)
     {
       this.hoveredMenuItem = sender as System.Windows.Forms.ToolStripItem;
@@ -2372,7 +2199,6 @@ namespace DockingUi
       this.hoveredMenuItem.Invalidate();
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private void OverflowItem_Click(object sender, System.EventArgs e)
     {
       // Items added by text to a ContextMenuStrip are ToolStripMenuItems, so this matches entries
@@ -2395,7 +2221,6 @@ namespace DockingUi
       this.DockPane.SetContentIndex(content, 0);
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private void SetInertButtons()
     {
       if (this.Appearance == TORREBEX.Core.DockPane.AppearanceStyle.ToolWindow)
@@ -2422,7 +2247,6 @@ namespace DockingUi
       }
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     protected override void OnLayout(System.Windows.Forms.LayoutEventArgs e)
     {
       if (this.Appearance == TORREBEX.Core.DockPane.AppearanceStyle.Document)
@@ -2439,7 +2263,6 @@ namespace DockingUi
     /// Drops the cached visible tabs and the hover and press state before the panes are rebuilt
     /// by a layout reload or a tile.
     /// </summary>
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     internal void ClearContents()
     {
       this.SetVisibleTabs(new System.Collections.Generic.List<HostedForm.DockPaneTab>());
@@ -2449,7 +2272,6 @@ namespace DockingUi
       this.toolTipTabIndex = -1;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     internal void DisposeFullScreenTip()
     {
       if (this.fullScreenButton == null || this.fullScreenButton.ButtonToolTip() == null)
@@ -2457,7 +2279,6 @@ namespace DockingUi
       this.fullScreenButton.ButtonToolTip().Dispose();
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private void LayoutButtons()
     {
       if (this.Appearance == TORREBEX.Core.DockPane.AppearanceStyle.ToolWindow)
@@ -2513,7 +2334,6 @@ namespace DockingUi
       this.OverflowButton().Bounds = RectangleHelper.RtlTransform((System.Windows.Forms.Control) this, new System.Drawing.Rectangle(location, overflowSize));
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private void CloseContent(object sender, System.EventArgs e)
     {
       TORREBEX.Core.IDockContent dockContent = sender as TORREBEX.Core.IDockContent;
@@ -2538,7 +2358,6 @@ namespace DockingUi
       dockPane.Focus();
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     protected internal override int HitTest(System.Drawing.Point point)
     {
       // Points outside the tab area are rejected before any outline is built. Hits use the shaped
@@ -2555,7 +2374,6 @@ namespace DockingUi
       return -1;
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     protected override void OnMouseHover(System.EventArgs e)
     {
       int index = this.HitTest(this.PointToClient(System.Windows.Forms.Control.MousePosition));
@@ -2583,7 +2401,6 @@ namespace DockingUi
       this.ResetMouseEventArgs();
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     protected override void OnRightToLeftChanged(System.EventArgs e)
     {
       base.OnRightToLeftChanged(e);
@@ -2591,7 +2408,6 @@ namespace DockingUi
       this.PerformLayout();
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private void ShowF11TipDelayed()
     {
       // Runs on a worker thread: it waits 500 ms, then hands over to the button's UI thread.
@@ -2603,7 +2419,6 @@ namespace DockingUi
       isynchronizeInvoke.BeginInvoke((System.Delegate) new System.Action(this.ShowF11Tip), (object[]) null);
     }
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private void ShowF11Tip()
     {
       try
@@ -2633,63 +2448,46 @@ namespace DockingUi
       private int measuredWidth;
       private bool fixedWidth;
 
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       public DockPaneTab(TORREBEX.Core.IDockContent content)
         : base(content)
       {
       }
 
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-      [System.Runtime.CompilerServices.SpecialName]
       public int TabX()
       {
         return this.tabX;
       }
 
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-      [System.Runtime.CompilerServices.SpecialName]
       public void SetTabX(int value)
       {
         this.tabX = value;
       }
 
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-      [System.Runtime.CompilerServices.SpecialName]
       public int TabWidth()
       {
         return this.tabWidth;
       }
 
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-      [System.Runtime.CompilerServices.SpecialName]
       public void SetTabWidth(int value)
       {
         this.tabWidth = value;
       }
 
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-      [System.Runtime.CompilerServices.SpecialName]
       public int MeasuredWidth()
       {
         return this.measuredWidth;
       }
 
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-      [System.Runtime.CompilerServices.SpecialName]
       public void SetMeasuredWidth(int value)
       {
         this.measuredWidth = value;
       }
 
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-      [System.Runtime.CompilerServices.SpecialName]
       protected internal bool IsFixedWidth()
       {
         return this.fixedWidth;
       }
 
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-      [System.Runtime.CompilerServices.SpecialName]
       protected internal void SetFixedWidth(bool value)
       {
         this.fixedWidth = value;
@@ -2704,28 +2502,18 @@ namespace DockingUi
     {
       private System.Drawing.Bitmap defaultImage;
       private System.Drawing.Bitmap defaultCheckedImage;
-      [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
       private int buttonHeight;
-      [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
       private int buttonWidth;
-      [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
       private System.Drawing.Size buttonSize;
       private int checkState;
-      [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
       private System.Drawing.Bitmap uncheckedHoverImage;
-      [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
       private System.Drawing.Bitmap checkedHoverImage;
-      [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
       private System.Drawing.Bitmap uncheckedNormalImage;
-      [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
       private System.Drawing.Bitmap checkedNormalImage;
-      [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
       private System.Drawing.Bitmap uncheckedPressedImage;
-      [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
       private System.Drawing.Bitmap checkedPressedImage;
       private System.Drawing.Bitmap currentImage;
 
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       public StripButton(System.Drawing.Bitmap image, System.Drawing.Bitmap checkedImage)
       {
         this.checkState = 0;
@@ -2733,57 +2521,41 @@ namespace DockingUi
         this.defaultCheckedImage = checkedImage;
       }
 
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-      [System.Runtime.CompilerServices.SpecialName]
       public int ButtonHeight()
       {
         return this.buttonHeight;
       }
 
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-      [System.Runtime.CompilerServices.SpecialName]
       public void SetButtonHeight(int value)
       {
         this.buttonHeight = value;
       }
 
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-      [System.Runtime.CompilerServices.SpecialName]
       public int ButtonWidth()
       {
         return this.buttonWidth;
       }
 
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-      [System.Runtime.CompilerServices.SpecialName]
       public void SetButtonWidth(int value)
       {
         this.buttonWidth = value;
       }
 
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-      [System.Runtime.CompilerServices.SpecialName]
       public System.Drawing.Size ButtonSize()
       {
         return this.buttonSize;
       }
 
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-      [System.Runtime.CompilerServices.SpecialName]
       public void SetButtonSize(System.Drawing.Size value)
       {
         this.buttonSize = value;
       }
 
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-      [System.Runtime.CompilerServices.SpecialName]
       public int CheckState()
       {
         return this.checkState;
       }
 
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-      [System.Runtime.CompilerServices.SpecialName]
       public void SetCheckState(int value)
       {
         // The state is 0 (unchecked) or 1 (checked); any other value counts as checked.
@@ -2802,85 +2574,61 @@ namespace DockingUi
         this.Invalidate();
       }
 
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-      [System.Runtime.CompilerServices.SpecialName]
       public System.Drawing.Bitmap UncheckedHoverImage()
       {
         return this.uncheckedHoverImage;
       }
 
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-      [System.Runtime.CompilerServices.SpecialName]
       public void SetUncheckedHoverImage(System.Drawing.Bitmap value)
       {
         this.uncheckedHoverImage = value;
       }
 
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-      [System.Runtime.CompilerServices.SpecialName]
       public System.Drawing.Bitmap CheckedHoverImage()
       {
         return this.checkedHoverImage;
       }
 
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-      [System.Runtime.CompilerServices.SpecialName]
       public void SetCheckedHoverImage(System.Drawing.Bitmap value)
       {
         this.checkedHoverImage = value;
       }
 
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-      [System.Runtime.CompilerServices.SpecialName]
       public System.Drawing.Bitmap UncheckedNormalImage()
       {
         return this.uncheckedNormalImage;
       }
 
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-      [System.Runtime.CompilerServices.SpecialName]
       public void SetUncheckedNormalImage(System.Drawing.Bitmap value)
       {
         this.uncheckedNormalImage = value;
       }
 
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-      [System.Runtime.CompilerServices.SpecialName]
       public System.Drawing.Bitmap CheckedNormalImage()
       {
         return this.checkedNormalImage;
       }
 
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-      [System.Runtime.CompilerServices.SpecialName]
       public void SetCheckedNormalImage(System.Drawing.Bitmap value)
       {
         this.checkedNormalImage = value;
       }
 
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-      [System.Runtime.CompilerServices.SpecialName]
       public System.Drawing.Bitmap UncheckedPressedImage()
       {
         return this.uncheckedPressedImage;
       }
 
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-      [System.Runtime.CompilerServices.SpecialName]
       public void SetUncheckedPressedImage(System.Drawing.Bitmap value)
       {
         this.uncheckedPressedImage = value;
       }
 
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-      [System.Runtime.CompilerServices.SpecialName]
       public System.Drawing.Bitmap CheckedPressedImage()
       {
         return this.checkedPressedImage;
       }
 
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-      [System.Runtime.CompilerServices.SpecialName]
       public void SetCheckedPressedImage(System.Drawing.Bitmap value)
       {
         this.checkedPressedImage = value;
@@ -2888,7 +2636,7 @@ namespace DockingUi
 
       public override System.Drawing.Bitmap Image
       {
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get
+        get
         {
           // An assigned image always wins. The defaults passed to the constructor apply only until
           // the first assignment.
@@ -2898,13 +2646,12 @@ namespace DockingUi
             return this.defaultCheckedImage;
           return this.defaultImage;
         }
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] set
+        set
         {
           this.currentImage = value;
         }
       }
 
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       protected override void OnMouseEnter(System.EventArgs e)
       {
         base.OnMouseEnter(e);
@@ -2919,7 +2666,6 @@ namespace DockingUi
         this.Invalidate();
       }
 
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       protected override void OnMouseLeave(System.EventArgs e)
       {
         base.OnMouseLeave(e);
@@ -2934,7 +2680,6 @@ namespace DockingUi
         this.Invalidate();
       }
 
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       protected override void OnMouseDown(System.Windows.Forms.MouseEventArgs e)
       {
         base.OnMouseDown(e);
@@ -2952,7 +2697,6 @@ namespace DockingUi
 
     private class OverflowMenuRenderer : System.Windows.Forms.ToolStripProfessionalRenderer
     {
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       public OverflowMenuRenderer(System.Windows.Forms.ProfessionalColorTable colorTable)
         : base(colorTable)
       {
@@ -2961,7 +2705,6 @@ namespace DockingUi
       /// <summary>
       /// Left empty so the menu is drawn without a border.
       /// </summary>
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       protected override void OnRenderToolStripBorder(System.Windows.Forms.ToolStripRenderEventArgs e)
       {
       }
@@ -2971,7 +2714,6 @@ namespace DockingUi
     {
       private TORREBEX.Core.PluginPanel dockPanel;
 
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       public OverflowColorTable(TORREBEX.Core.PluginPanel dockPanel)
       {
         this.dockPanel = dockPanel;
@@ -2979,7 +2721,7 @@ namespace DockingUi
 
       public override System.Drawing.Color MenuItemSelected
       {
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get
+        get
         {
           // Selected items use the strip gradient's start colour, the same colour
           // OverflowItem_Paint uses for the hovered item.

@@ -4,8 +4,6 @@ using TORREBEX.Log;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Diagnostics;
-using System.Runtime.CompilerServices;
 
 namespace TORREBEX.Core
 {
@@ -43,7 +41,6 @@ namespace TORREBEX.Core
         /// <summary>
         /// 当前操作用户名
         /// </summary>
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private static String userName;
 
         /// <summary>
@@ -65,7 +62,6 @@ namespace TORREBEX.Core
         /// <summary>
         /// 系统上下文
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         static UcfContext()
         {
             // The lock object must exist before anything else, because the T2 and EventAggregator
@@ -89,7 +85,6 @@ namespace TORREBEX.Core
         /// <returns></returns>
         public static IHsLogger BizLogger
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 if (methodInvokeLisener != null)
@@ -119,7 +114,6 @@ namespace TORREBEX.Core
         /// </summary>
         public static string LogDir
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return BizLogger.LogDir;
@@ -130,7 +124,6 @@ namespace TORREBEX.Core
         /// 设置日志路径
         /// </summary>
         /// <param name="url"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void SetLogDir(string url)
         {
             BizLogger.SetLogDir(url);
@@ -140,7 +133,6 @@ namespace TORREBEX.Core
         /// 记录错误信息
         /// </summary>
         /// <param name="msg"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void LogError(String msg, String location = null)
         {
             BizLogger.LogError(msg, location);
@@ -150,7 +142,6 @@ namespace TORREBEX.Core
         /// 记录警告信息
         /// </summary>
         /// <param name="msg"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void LogWarn(String msg, String location = null)
         {
             BizLogger.LogWarn(msg, location);
@@ -160,7 +151,6 @@ namespace TORREBEX.Core
         /// 记录调试信息
         /// </summary>
         /// <param name="msg"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void LogDebug(String msg, String location = null)
         {
             BizLogger.LogDebug(msg, location);
@@ -170,7 +160,6 @@ namespace TORREBEX.Core
         /// 记录日志信息
         /// </summary>
         /// <param name="msg"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void LogInfo(String msg, String location = null)
         {
             BizLogger.LogInfo(msg, location);
@@ -180,7 +169,6 @@ namespace TORREBEX.Core
         /// 记录异常日志信息
         /// </summary>
         /// <param name="ex"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void LogException(Exception ex, String location = null)
         {
             BizLogger.LogException(ex, location);
@@ -190,7 +178,6 @@ namespace TORREBEX.Core
         /// 设置IO日志信息
         /// </summary>
         /// <param name="level"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void SetIoLogLevel(TORREBEX.Log.HSLogLevel level, bool saveToAppConfig = false)
         {
             BizLogger.SetIoLogLevel(level, saveToAppConfig);
@@ -201,7 +188,6 @@ namespace TORREBEX.Core
         /// </summary>
         public static HSLogLevel IoLogLevel
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return BizLogger.IoLogLevel;
@@ -218,7 +204,6 @@ namespace TORREBEX.Core
         /// 生成日志实体
         /// </summary>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static IHsLogger CreateLogger(HSLogType e)
         {
             if (methodInvokeLisener != null)
@@ -248,7 +233,6 @@ namespace TORREBEX.Core
         /// </summary>
         public static IPluginOper PluginOper
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 if (pluginOper == null)
@@ -260,7 +244,6 @@ namespace TORREBEX.Core
         /// <summary>
         /// 插件操作类:为防止外部引用插件管理的用途，使用内部变量
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         static private IPluginOper pluginManagerInstance()
         {
             try
@@ -297,7 +280,6 @@ namespace TORREBEX.Core
         /// </summary>
         public static int T2Status
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 // This reads T2 twice, so with a listener attached the listener runs twice. The
@@ -314,7 +296,6 @@ namespace TORREBEX.Core
         /// </summary>
         public static IT2DataHandler T2
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 // The lock covers both the listener call and the lazy creation. Concurrent first
@@ -339,7 +320,6 @@ namespace TORREBEX.Core
         /// 设置所有-磁盘-T2SDK日志保存的路径
         /// </summary>
         /// <param name="logdir"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void SetT2SdkLogDir(String logdir)
         {
             // This sets a static on T2DataHandler and goes around the listener entirely.
@@ -352,7 +332,6 @@ namespace TORREBEX.Core
         /// <param name="name"></param>
         /// <param name="timeout"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static MC2Subscriber GetSubscriber(string name, int timeout = 30000)
         {
             return T2.GetSubscriber(name, timeout, 256, 512);
@@ -366,7 +345,6 @@ namespace TORREBEX.Core
         /// <param name="timeout"></param>
         /// <param name="resetNo"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static MC2Publisher GetPublisher(string name, int msgCount = 10, int timeout = 10000, bool resetNo = false)
         {
             return T2.GetPublisher(name, msgCount, timeout, resetNo);
@@ -382,7 +360,6 @@ namespace TORREBEX.Core
         /// </summary>
         public static IHsTheme Themer
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 if (themer == null)
@@ -395,7 +372,6 @@ namespace TORREBEX.Core
         /// 初始皮肤
         /// </summary>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         static private IHsTheme IintThemer()
         {
             IHsTheme to = null;
@@ -416,9 +392,7 @@ namespace TORREBEX.Core
         public static string UserName
         {
             // The setter is private, so SetUser is the only way to change the user.
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get => userName;
-            [MethodImpl(MethodImplOptions.NoInlining)]
             private set => userName = value;
         }
 
@@ -426,7 +400,6 @@ namespace TORREBEX.Core
         /// 设置用户
         /// </summary>
         /// <param name="userName"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void SetUser(string userName)
         {
             // With a listener attached, the UserName field is left unchanged. It keeps its earlier
@@ -456,7 +429,6 @@ namespace TORREBEX.Core
         /// </summary>
         public static IEventAggregator EventAggregator
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 // This is created on first use under the lock, so concurrent first uses share one
@@ -472,7 +444,6 @@ namespace TORREBEX.Core
         /// 订阅事件
         /// </summary>
         /// <param name="plugin"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void EventSubscribe(this PluginBase plugin)
         {
             // These are extension methods on PluginBase. A plugin is subscribed under its own
@@ -489,7 +460,6 @@ namespace TORREBEX.Core
         /// 取消订阅事件
         /// </summary>
         /// <param name="plugin"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void EventUnsubscribe(this PluginBase plugin)
         {
             if (methodInvokeLisener != null)
@@ -504,7 +474,6 @@ namespace TORREBEX.Core
         /// 发布事件
         /// </summary>
         /// <param name="srcPlugin"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void EventPublish<T>(this PluginBase srcPlugin, T value, params String[] targetPluginIDs)
         {
             if (methodInvokeLisener != null)
@@ -523,7 +492,6 @@ namespace TORREBEX.Core
         /// <param name="value"></param>
         /// <param name="curWndHands">仅发给当前界面中的所有插件-与 targetPluginIDs 合并处理</param>
         /// <param name="targetPluginIDs"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void EventPublish<T>(this PluginBase srcPlugin, T value, bool curWndHands,params String[] targetPluginIDs)
         {
             if (methodInvokeLisener != null)
@@ -578,7 +546,6 @@ namespace TORREBEX.Core
         /// <param name="lifeTime">实体的生命周期</param>
         /// <param name="name"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool RegistObj<T>(EnumLifeTime lifeTime = EnumLifeTime.Muit, string name = null)
         {
             try
@@ -609,7 +576,6 @@ namespace TORREBEX.Core
         /// <param name="lifeTime">实体的生命周期</param>
         /// <param name="name"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool RegistObj<TFrom, TTo>(EnumLifeTime lifeTime = EnumLifeTime.Muit, string name = null)
         {
             try
@@ -639,7 +605,6 @@ namespace TORREBEX.Core
         /// <param name="lifeTime">实体的生命周期</param>
         /// <param name="name"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool RegistObj(Type TFrom, Type TTo, EnumLifeTime lifeTime = EnumLifeTime.Muit, string name = null)
         {
             try
@@ -664,7 +629,6 @@ namespace TORREBEX.Core
         /// </summary>
         /// <typeparam name="T"></typeparam>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static T GetObj<T>(string name = null)
         {
             try
@@ -684,7 +648,6 @@ namespace TORREBEX.Core
         /// <param name="name"></param>
         /// <typeparam name="T"></typeparam>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool IsRegistered<T>(string name = null)
         {
             return container.IsRegistered<T>(name);
@@ -696,7 +659,6 @@ namespace TORREBEX.Core
         /// <param name="type"></param>
         /// <param name="name"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool IsRegistered(Type type, string name = null)
         {
             return container.IsRegistered(type, name);
@@ -704,7 +666,6 @@ namespace TORREBEX.Core
         #endregion
 
         #region 事件
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void AddEventHandler(MethodInvokeLisener methodInvokeLisener)
         {
             if (methodInvokeLisener != null)
