@@ -36,7 +36,7 @@ namespace DockingUi
       TORREBEX.Core.IDockContent content)
     {
       // Every tab is created here, which the casts to DockPaneTab throughout this class rely on.
-      return (TORREBEX.Core.DockPaneStripBase.Tab) new HostedForm.DockPaneTab(content);
+      return new HostedForm.DockPaneTab(content);
     }
 
     private System.Collections.Generic.List<HostedForm.DockPaneTab> VisibleTabs()
@@ -156,7 +156,7 @@ namespace DockingUi
         }
         this.fullScreenButton.Click += new System.EventHandler(this.FullScreenButton_Click);
         // Added as a child control so Windows Forms paints it; LayoutButtons positions it.
-        this.Controls.Add((System.Windows.Forms.Control) this.fullScreenButton);
+        this.Controls.Add(this.fullScreenButton);
       }
       return this.fullScreenButton;
     }
@@ -189,7 +189,7 @@ namespace DockingUi
         // same state. Disposed and disposing strips are skipped.
         foreach (TORREBEX.Core.DockPane pane in (System.Collections.Generic.IEnumerable<TORREBEX.Core.DockPane>) this.targetPanel.Panes)
         {
-          HostedForm paneStrip = (HostedForm) null;
+          HostedForm paneStrip = null;
           if (pane.TabStripControl() != null && !pane.TabStripControl().Disposing && !pane.TabStripControl().IsDisposed)
             paneStrip = pane.TabStripControl() as HostedForm;
           if (paneStrip != null && !paneStrip.IsDisposed)
@@ -234,12 +234,12 @@ namespace DockingUi
                   // are swallowed.
                   try
                   {
-                    System.ComponentModel.ISynchronizeInvoke isynchronizeInvoke = (System.ComponentModel.ISynchronizeInvoke) strip.FullScreenButton();
+                    System.ComponentModel.ISynchronizeInvoke button = strip.FullScreenButton();
                     // InvokeRequired is false when the button has no window handle yet. The hint
                     // is then dropped rather than shown from the worker thread.
-                    if (!isynchronizeInvoke.InvokeRequired)
+                    if (!button.InvokeRequired)
                       return;
-                    isynchronizeInvoke.BeginInvoke((System.Delegate) new System.Action(() =>
+                    button.BeginInvoke(new System.Action(() =>
                     {
                       // Re-checked on the UI thread because DisposeFullScreenTip can dispose the
                       // tooltip between scheduling and running.
@@ -249,12 +249,12 @@ namespace DockingUi
                       {
                         // Shown 20 px below the button's location, relative to the pane, for 5000
                         // ms.
-                        strip.FullScreenButton().ButtonToolTip().Show(toolTipText, (System.Windows.Forms.IWin32Window) dockP, strip.FullScreenButton().Location.X, strip.FullScreenButton().Location.Y + 20, 5000);
+                        strip.FullScreenButton().ButtonToolTip().Show(toolTipText, dockP, strip.FullScreenButton().Location.X, strip.FullScreenButton().Location.Y + 20, 5000);
                       }
                       catch
                       {
                       }
-                    }), (object[]) null);
+                    }), null);
                   }
                   catch
                   {
@@ -263,7 +263,7 @@ namespace DockingUi
                 // Marked as background so a pending hint never keeps the application alive on
                 // exit.
                 thread.IsBackground = true;
-                thread.Start((object) pane);
+                thread.Start(pane);
               }
               this.DockPane.DockPanel.SetFullScreen(true);
             }
@@ -317,7 +317,7 @@ namespace DockingUi
         this.overflowButton.Click += new System.EventHandler(this.OverflowButton_Click);
         // Hidden until layout finds tabs that do not fit.
         this.overflowButton.Visible = false;
-        this.Controls.Add((System.Windows.Forms.Control) this.overflowButton);
+        this.Controls.Add(this.overflowButton);
       }
       return this.overflowButton;
     }
@@ -345,7 +345,7 @@ namespace DockingUi
       // Returns null once the control is disposed, so callers must cope with a null font after
       // disposal.
       if (this.IsDisposed)
-        return (System.Drawing.Font) null;
+        return null;
       // The bold copy is cached and rebuilt only when the skin hands out a different TabFont
       // object. The check compares references, so a new but equal font still triggers a rebuild.
       // The old copy is disposed first.
@@ -354,7 +354,7 @@ namespace DockingUi
         this.boldFontSource = this.TabFont();
         this.boldFont = new System.Drawing.Font(this.TabFont(), System.Drawing.FontStyle.Bold);
       }
-      else if (!((object) this.boldFontSource == (object) this.TabFont()))
+      else if (!(this.boldFontSource == this.TabFont()))
       {
         this.boldFont.Dispose();
         this.boldFontSource = this.TabFont();
@@ -611,15 +611,15 @@ namespace DockingUi
       this.firstDisplayingTab = 0;
       this.documentTabsOverflow = false;
       this.showFullScreenButton = false;
-      this.hoveredTab = (HostedForm.DockPaneTab) null;
+      this.hoveredTab = null;
       this.lastHoveredTabRect = System.Drawing.Rectangle.Empty;
       this.closeButtonHovered = false;
       this.tabTextToolTip = new System.Windows.Forms.ToolTip();
       // -1 means no tab's text tooltip is showing.
       this.toolTipTabIndex = -1;
-      this.pressedCloseContent = (TORREBEX.Core.IDockContent) null;
+      this.pressedCloseContent = null;
       this.overflowMenuShown = false;
-      this.hoveredMenuItem = (System.Windows.Forms.ToolStripItem) null;
+      this.hoveredMenuItem = null;
       // UserPaint together with AllPaintingInWmPaint and DoubleBuffer skips the background erase
       // and sends all drawing through OnPaint into an off-screen buffer. This keeps the custom
       // strip from flickering.
@@ -628,9 +628,9 @@ namespace DockingUi
       this.SuspendLayout();
       // The tooltip and overflow menu are registered with this container, so Dispose releases both
       // through it.
-      this.components = (System.ComponentModel.IContainer) new System.ComponentModel.Container();
-      this.toolTip = new System.Windows.Forms.ToolTip((System.ComponentModel.IContainer) this.ComponentContainer());
-      this.overflowMenu = new System.Windows.Forms.ContextMenuStrip((System.ComponentModel.IContainer) this.ComponentContainer());
+      this.components = new System.ComponentModel.Container();
+      this.toolTip = new System.Windows.Forms.ToolTip(this.ComponentContainer());
+      this.overflowMenu = new System.Windows.Forms.ContextMenuStrip(this.ComponentContainer());
       this.ResumeLayout();
       this.DockPane.DockPanel.OutsideClicked += new System.EventHandler<System.EventArgs>(this.DockPanel_OutsideClicked);
       // Removing before adding keeps at most one subscription of this instance's handler on the
@@ -671,7 +671,7 @@ namespace DockingUi
         if (this.boldFont != null)
         {
           this.boldFont.Dispose();
-          this.boldFont = (System.Drawing.Font) null;
+          this.boldFont = null;
         }
       }
       base.Dispose(disposing);
@@ -730,7 +730,7 @@ namespace DockingUi
             fillRect.X = this.ClientRectangle.X - 2;
             fillRect.Width = this.ClientRectangle.Width + 2;
             fillRect.Height = this.ClientRectangle.Height + 2;
-            e.Graphics.FillRectangle((System.Drawing.Brush) brush, fillRect);
+            e.Graphics.FillRectangle(brush, fillRect);
           }
           if (this.DockPane.DockPanel.ShowTabStripBottomSeptalLine)
           {
@@ -748,7 +748,7 @@ namespace DockingUi
           if (this.overflowMenuShown && this.OverflowMenu().Visible)
           {
             using (System.Drawing.SolidBrush menuBrush = new System.Drawing.SolidBrush(this.DockPane.DockPanel.OverFlowMenuBackColor))
-              e.Graphics.FillRectangle((System.Drawing.Brush) menuBrush, this.OverflowButton().Location.X - 15, this.OverflowButton().Location.Y - 7, 30 + this.OverflowButton().ButtonWidth(), this.ClientRectangle.Height + 2);
+              e.Graphics.FillRectangle(menuBrush, this.OverflowButton().Location.X - 15, this.OverflowButton().Location.Y - 7, 30 + this.OverflowButton().ButtonWidth(), this.ClientRectangle.Height + 2);
             this.overflowMenuShown = false;
           }
         }
@@ -759,7 +759,7 @@ namespace DockingUi
         System.Drawing.Color endColor = this.DockPane.DockPanel.Skin.DockPaneStripSkin.ToolWindowGradient().DockStripGradient().EndColor;
         System.Drawing.Drawing2D.LinearGradientMode linearGradientMode = this.DockPane.DockPanel.Skin.DockPaneStripSkin.ToolWindowGradient().DockStripGradient().GradientMode();
         using (System.Drawing.Drawing2D.LinearGradientBrush brush = new System.Drawing.Drawing2D.LinearGradientBrush(tabsRect, startColor, endColor, linearGradientMode))
-          e.Graphics.FillRectangle((System.Drawing.Brush) brush, tabsRect);
+          e.Graphics.FillRectangle(brush, tabsRect);
       }
       if (this.DockPane.DockPanel.TabStripBackgroundImage != null)
       {
@@ -768,7 +768,7 @@ namespace DockingUi
         using (System.Drawing.Bitmap layoutImage = new System.Drawing.Bitmap(imageRect.Width, imageRect.Height))
         {
           TORREBEX.Core.ThemeForm.MyGraphics.GraphicsPathHelper.CreateLayoutImage((System.Drawing.Bitmap) this.DockPane.DockPanel.TabStripBackgroundImage, layoutImage, this.DockPane.DockPanel.TabStripBackgroundImageLayout);
-          e.Graphics.DrawImage((System.Drawing.Image) layoutImage, imageRect);
+          e.Graphics.DrawImage(layoutImage, imageRect);
         }
       }
       // The background is painted before base.OnPaint and the tabs after it.
@@ -805,7 +805,7 @@ namespace DockingUi
       // tab area.
       tabRect.X -= tabRect.Height / 2;
       tabRect.Intersect(this.TabsRectangle());
-      System.Drawing.Rectangle screenTab = this.RectangleToScreen(RectangleHelper.RtlTransform((System.Windows.Forms.Control) this, tabRect));
+      System.Drawing.Rectangle screenTab = this.RectangleToScreen(RectangleHelper.RtlTransform(this, tabRect));
       System.Drawing.Rectangle rectangle = this.DockPane.RectangleToScreen(this.DockPane.ClientRectangle);
       System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
       System.Drawing.Drawing2D.GraphicsPath outline = this.GetDocumentTabOutline(this.GetTabs().TabAt(index), true, true, true);
@@ -838,7 +838,7 @@ namespace DockingUi
     {
       System.Drawing.Rectangle tabRect = this.TabRectangle(index);
       tabRect.Intersect(this.TabsRectangle());
-      System.Drawing.Rectangle screenTab = this.RectangleToScreen(RectangleHelper.RtlTransform((System.Windows.Forms.Control) this, tabRect));
+      System.Drawing.Rectangle screenTab = this.RectangleToScreen(RectangleHelper.RtlTransform(this, tabRect));
       System.Drawing.Rectangle rectangle = this.DockPane.RectangleToScreen(this.DockPane.ClientRectangle);
       System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
       System.Drawing.Drawing2D.GraphicsPath outline = this.GetTabOutline(this.GetTabs().TabAt(index), true, true);
@@ -869,7 +869,7 @@ namespace DockingUi
       int count = this.GetTabs().Count;
       foreach (HostedForm.DockPaneTab tab in (System.Collections.Generic.IEnumerable<TORREBEX.Core.DockPaneStripBase.Tab>) this.GetTabs())
       {
-        tab.SetMeasuredWidth(this.GetMaxTabWidth(this.GetTabs().IndexOf((TORREBEX.Core.DockPaneStripBase.Tab) tab)));
+        tab.SetMeasuredWidth(this.GetMaxTabWidth(this.GetTabs().IndexOf(tab)));
         tab.SetFixedWidth(false);
       }
       int totalWidth = rectangle.Width - HostedForm.ToolWindowTabStripLeftGap() - HostedForm.ToolWindowTabStripRightGap();
@@ -1115,9 +1115,9 @@ namespace DockingUi
       System.Drawing.Rectangle stripRect = this.TabStripRectangle();
       System.Drawing.Rectangle tabsRect = this.TabsRectangle();
       System.Drawing.Rectangle tabRect = System.Drawing.Rectangle.Empty;
-      HostedForm.DockPaneTab tabActive = (HostedForm.DockPaneTab) null;
+      HostedForm.DockPaneTab tabActive = null;
       // Clipped to the tab area so tabs never paint over the buttons.
-      g.SetClip(RectangleHelper.RtlTransform((System.Windows.Forms.Control) this, tabsRect));
+      g.SetClip(RectangleHelper.RtlTransform(this, tabsRect));
       int index = 0;
       while (index < count)
       {
@@ -1141,11 +1141,11 @@ namespace DockingUi
       g.SetClip(stripRect);
       if (this.DockPane.DockPanel.DocumentTabStripLocation == TORREBEX.Core.DocumentTabStripLocation.Bottom)
         g.DrawLine(HostedForm.OutlineOuterPen(), stripRect.Left, stripRect.Top + 1, stripRect.Right, stripRect.Top + 1);
-      g.SetClip(RectangleHelper.RtlTransform((System.Windows.Forms.Control) this, tabsRect));
+      g.SetClip(RectangleHelper.RtlTransform(this, tabsRect));
       // The active tab is drawn last so its outline lies over its neighbours.
       if (tabActive == null)
         return;
-      tabRect = this.TabRectangle(this.GetTabs().IndexOf((TORREBEX.Core.DockPaneStripBase.Tab) tabActive));
+      tabRect = this.TabRectangle(this.GetTabs().IndexOf(tabActive));
       if (!tabRect.IntersectsWith(tabsRect))
         return;
       this.DrawTab(g, tabActive, tabRect);
@@ -1220,7 +1220,7 @@ namespace DockingUi
     {
       System.Drawing.Rectangle tabOutline = this.TabRectangle(this.GetTabs().IndexOf(tab));
       if (rtlTransform)
-        tabOutline = RectangleHelper.RtlTransform((System.Windows.Forms.Control) this, tabOutline);
+        tabOutline = RectangleHelper.RtlTransform(this, tabOutline);
       if (toScreen)
         tabOutline = this.RectangleToScreen(tabOutline);
       RectangleHelper.AddTabOutline(HostedForm.TabPath(), tabOutline, false);
@@ -1245,7 +1245,7 @@ namespace DockingUi
       if (this.DockPane.DockPanel.TabStripBackgroundImage != null)
         tabOutline.Height -= 3;
       if (rtlTransform)
-        tabOutline = RectangleHelper.RtlTransform((System.Windows.Forms.Control) this, tabOutline);
+        tabOutline = RectangleHelper.RtlTransform(this, tabOutline);
       if (toScreen)
         tabOutline = this.RectangleToScreen(tabOutline);
       // Inset of the Trapezoid's slanted sides. Example: a 24 px tall tab gives 24 / 2 - 5 = 7.
@@ -1324,8 +1324,8 @@ namespace DockingUi
           System.Drawing.Drawing2D.LinearGradientMode linearGradientMode = this.DockPane.DockPanel.Skin.DockPaneStripSkin.DocumentGradient().DockStripGradient().GradientMode();
           using (System.Drawing.Drawing2D.LinearGradientBrush brush = new System.Drawing.Drawing2D.LinearGradientBrush(tabOutline, tabSeptalLineColor1, tabSeptalLineColor2, linearGradientMode))
           {
-            g.DrawLine(new System.Drawing.Pen((System.Drawing.Brush) brush), tabOutline.Left + slopeOffset - curveSize / 2 + slopeSize / 2, tabOutline.Bottom, tabOutline.Left + slopeOffset - curveSize / 2 - slopeSize / 2 + 1, tabOutline.Bottom - slopeSize / 2);
-            g.DrawLine(new System.Drawing.Pen((System.Drawing.Brush) brush), tabOutline.Left + slopeOffset - curveSize / 2 - slopeSize / 2 + 1, tabOutline.Bottom - slopeSize / 2, tabOutline.Left, tabOutline.Bottom - tabOutline.Height / 2 - 1);
+            g.DrawLine(new System.Drawing.Pen(brush), tabOutline.Left + slopeOffset - curveSize / 2 + slopeSize / 2, tabOutline.Bottom, tabOutline.Left + slopeOffset - curveSize / 2 - slopeSize / 2 + 1, tabOutline.Bottom - slopeSize / 2);
+            g.DrawLine(new System.Drawing.Pen(brush), tabOutline.Left + slopeOffset - curveSize / 2 - slopeSize / 2 + 1, tabOutline.Bottom - slopeSize / 2, tabOutline.Left, tabOutline.Bottom - tabOutline.Height / 2 - 1);
           }
         }
       }
@@ -1450,12 +1450,12 @@ namespace DockingUi
       textRect.Width = rect.Width - iconRect.Width - HostedForm.ToolWindowImageLeftGap() - HostedForm.ToolWindowImageRightGap() - HostedForm.ToolWindowTextRightGap();
       if (this.DockPane.DockPanel.ShowDocumentCloseIcon)
         textRect.Width -= HostedForm.CloseButtonWidth();
-      System.Drawing.Rectangle rtlRect = RectangleHelper.RtlTransform((System.Windows.Forms.Control) this, rect);
-      System.Drawing.Rectangle rtlTextRect = RectangleHelper.RtlTransform((System.Windows.Forms.Control) this, textRect);
-      System.Drawing.Rectangle rtlIconRect = RectangleHelper.RtlTransform((System.Windows.Forms.Control) this, iconRect);
-      System.Drawing.Rectangle rtlCloseRect = RectangleHelper.RtlTransform((System.Windows.Forms.Control) this, closeRect);
+      System.Drawing.Rectangle rtlRect = RectangleHelper.RtlTransform(this, rect);
+      System.Drawing.Rectangle rtlTextRect = RectangleHelper.RtlTransform(this, textRect);
+      System.Drawing.Rectangle rtlIconRect = RectangleHelper.RtlTransform(this, iconRect);
+      System.Drawing.Rectangle rtlCloseRect = RectangleHelper.RtlTransform(this, closeRect);
       System.Drawing.Drawing2D.GraphicsPath path = this.GetTabOutline(tab, true, false);
-      if ((TORREBEX.Core.IDockContent) this.DockPane.ActiveContent == tab.Content)
+      if (this.DockPane.ActiveContent == tab.Content)
       {
         System.Drawing.Color startColor = this.DockPane.DockPanel.Skin.DockPaneStripSkin.ToolWindowGradient().ActiveTabGradient().StartColor;
         System.Drawing.Color endColor = this.DockPane.DockPanel.Skin.DockPaneStripSkin.ToolWindowGradient().ActiveTabGradient().EndColor;
@@ -1463,23 +1463,23 @@ namespace DockingUi
         System.Drawing.Drawing2D.LinearGradientBrush brush = new System.Drawing.Drawing2D.LinearGradientBrush(rtlRect, startColor, endColor, linearGradientMode);
         try
         {
-          g.FillPath((System.Drawing.Brush) brush, path);
+          g.FillPath(brush, path);
         }
         finally
         {
           if (brush != null)
-            ((System.IDisposable) brush).Dispose();
+            brush.Dispose();
         }
         // With default painting off, the panel's paint event draws the outline and text instead.
         if (this.DockPane.DockPanel.UseDefaultToolWindowTabPainting())
           g.DrawPath(HostedForm.OutlineInnerPen(), path);
-        int activeTabIndex = this.GetTabs() == null ? -1 : this.GetTabs().IndexOf((TORREBEX.Core.DockPaneStripBase.Tab) tab);
+        int activeTabIndex = this.GetTabs() == null ? -1 : this.GetTabs().IndexOf(tab);
         TORREBEX.Core.TabPaintEventArgs e = new TORREBEX.Core.TabPaintEventArgs(graphics, tabRect, true, activeTabIndex, tab.Content.DockHandler.TabText);
         this.DockPane.DockPanel.OnToolWindowTabPaint(tab, e);
         if (this.DockPane.DockPanel.UseDefaultToolWindowTabPainting())
         {
           System.Drawing.Color textColor = this.DockPane.DockPanel.Skin.DockPaneStripSkin.ToolWindowGradient().ActiveTabGradient().TextColor;
-          System.Windows.Forms.TextRenderer.DrawText((System.Drawing.IDeviceContext) g, tab.Content.DockHandler.TabText, this.TabFont(), rtlTextRect, textColor, this.ToolWindowTextFormat());
+          System.Windows.Forms.TextRenderer.DrawText(g, tab.Content.DockHandler.TabText, this.TabFont(), rtlTextRect, textColor, this.ToolWindowTextFormat());
         }
       }
       else
@@ -1490,27 +1490,27 @@ namespace DockingUi
         System.Drawing.Drawing2D.LinearGradientBrush brush = new System.Drawing.Drawing2D.LinearGradientBrush(rtlRect, startColor, endColor, linearGradientMode);
         try
         {
-          g.FillPath((System.Drawing.Brush) brush, path);
+          g.FillPath(brush, path);
         }
         finally
         {
           if (brush != null)
-            ((System.IDisposable) brush).Dispose();
+            brush.Dispose();
         }
         // No separator is drawn right before the active tab.
-        if (this.DockPane.DockPanel.UseDefaultToolWindowTabPainting() && this.GetTabs().IndexOfContent(this.DockPane.ActiveContent) != this.GetTabs().IndexOf((TORREBEX.Core.DockPaneStripBase.Tab) tab) + 1)
+        if (this.DockPane.DockPanel.UseDefaultToolWindowTabPainting() && this.GetTabs().IndexOfContent(this.DockPane.ActiveContent) != this.GetTabs().IndexOf(tab) + 1)
         {
           System.Drawing.Point separatorTop = new System.Drawing.Point(rect.Right, rect.Top + HostedForm.ToolWindowSeparatorTopGap());
           System.Drawing.Point separatorBottom = new System.Drawing.Point(rect.Right, rect.Bottom - HostedForm.ToolWindowSeparatorBottomGap());
-          g.DrawLine(HostedForm.OutlineInnerPen(), RectangleHelper.RtlTransform((System.Windows.Forms.Control) this, separatorTop), RectangleHelper.RtlTransform((System.Windows.Forms.Control) this, separatorBottom));
+          g.DrawLine(HostedForm.OutlineInnerPen(), RectangleHelper.RtlTransform(this, separatorTop), RectangleHelper.RtlTransform(this, separatorBottom));
         }
-        int activeTabIndex = this.GetTabs() == null ? -1 : this.GetTabs().IndexOf((TORREBEX.Core.DockPaneStripBase.Tab) tab);
+        int activeTabIndex = this.GetTabs() == null ? -1 : this.GetTabs().IndexOf(tab);
         TORREBEX.Core.TabPaintEventArgs e = new TORREBEX.Core.TabPaintEventArgs(graphics, tabRect, false, activeTabIndex, tab.Content.DockHandler.TabText);
         this.DockPane.DockPanel.OnToolWindowTabPaint(tab, e);
         if (this.DockPane.DockPanel.UseDefaultToolWindowTabPainting())
         {
           System.Drawing.Color textColor = this.DockPane.DockPanel.Skin.DockPaneStripSkin.ToolWindowGradient().InactiveTabGradient().TextColor;
-          System.Windows.Forms.TextRenderer.DrawText((System.Drawing.IDeviceContext) g, tab.Content.DockHandler.TabText, this.TabFont(), rtlTextRect, textColor, this.ToolWindowTextFormat());
+          System.Windows.Forms.TextRenderer.DrawText(g, tab.Content.DockHandler.TabText, this.TabFont(), rtlTextRect, textColor, this.ToolWindowTextFormat());
         }
       }
       if (rtlRect.Contains(rtlIconRect) && this.DockPane.DockPanel.ShowDocumentIcon)
@@ -1527,7 +1527,7 @@ namespace DockingUi
         this.DockPane.DockPanel.OnTabCloseButtonPaint(tab, e);
       }
       else
-        g.DrawImage((System.Drawing.Image) Ui.Images.ImageResources2.GetCloseBitmap(), rtlCloseRect);
+        g.DrawImage(Ui.Images.ImageResources2.GetCloseBitmap(), rtlCloseRect);
     }
 
     private int TextClipRight()
@@ -1591,13 +1591,13 @@ namespace DockingUi
         textRect.Width = rect.Width - HostedForm.DocumentIconLeftGap() - HostedForm.DocumentTextRightGap();
       textRect.X += HostedForm.DocumentTextLeftGap();
       textRect.Width = textRect.Width - HostedForm.CloseButtonLeftGap() - HostedForm.CloseButtonWidth() - HostedForm.CloseButtonRightGap();
-      System.Drawing.Rectangle rtlRect = RectangleHelper.RtlTransform((System.Windows.Forms.Control) this, rect);
+      System.Drawing.Rectangle rtlRect = RectangleHelper.RtlTransform(this, rect);
       // The fill brush rectangle runs from x = 0 to the tab's right edge, so the gradient is
       // anchored at the strip's left rather than at each tab's.
-      System.Drawing.Rectangle fillRect = RectangleHelper.RtlTransform((System.Windows.Forms.Control) this, rect);
+      System.Drawing.Rectangle fillRect = RectangleHelper.RtlTransform(this, rect);
       fillRect.Width += rect.X;
       fillRect.X = 0;
-      System.Drawing.Rectangle rtlTextRect = RectangleHelper.RtlTransform((System.Windows.Forms.Control) this, textRect);
+      System.Drawing.Rectangle rtlTextRect = RectangleHelper.RtlTransform(this, textRect);
       // Text is cut at the buttons' left edge so a tab partly under the overflow or full-screen
       // button does not write beneath it. The width becomes 0 when the tab starts past that point,
       // and a clip of 0 or less leaves the text alone.
@@ -1616,10 +1616,10 @@ namespace DockingUi
           }
         }
       }
-      System.Drawing.Rectangle rtlIconRect = RectangleHelper.RtlTransform((System.Windows.Forms.Control) this, iconRect);
-      System.Drawing.Rectangle rtlCloseRect = RectangleHelper.RtlTransform((System.Windows.Forms.Control) this, closeRect);
-      System.Drawing.Drawing2D.GraphicsPath path = this.GetTabOutline(tab, true, false, (TORREBEX.Core.IDockContent) this.DockPane.ActiveContent == tab.Content, g);
-      if ((TORREBEX.Core.IDockContent) this.DockPane.ActiveContent == tab.Content)
+      System.Drawing.Rectangle rtlIconRect = RectangleHelper.RtlTransform(this, iconRect);
+      System.Drawing.Rectangle rtlCloseRect = RectangleHelper.RtlTransform(this, closeRect);
+      System.Drawing.Drawing2D.GraphicsPath path = this.GetTabOutline(tab, true, false, this.DockPane.ActiveContent == tab.Content, g);
+      if (this.DockPane.ActiveContent == tab.Content)
       {
         System.Drawing.Color startColor = this.DockPane.DockPanel.Skin.DockPaneStripSkin.DocumentGradient().ActiveTabGradient().StartColor;
         System.Drawing.Color endColor = this.DockPane.DockPanel.Skin.DockPaneStripSkin.DocumentGradient().ActiveTabGradient().EndColor;
@@ -1627,12 +1627,12 @@ namespace DockingUi
         System.Drawing.Drawing2D.LinearGradientBrush brush = new System.Drawing.Drawing2D.LinearGradientBrush(fillRect, startColor, endColor, gradientMode);
         try
         {
-          g.FillPath((System.Drawing.Brush) brush, path);
+          g.FillPath(brush, path);
         }
         finally
         {
           if (brush != null)
-            ((System.IDisposable) brush).Dispose();
+            brush.Dispose();
         }
         if (this.DockPane.DockPanel.ShowTabBorder)
         {
@@ -1648,22 +1648,22 @@ namespace DockingUi
             imageRect = new System.Drawing.Rectangle(new System.Drawing.Point(rect.Left, rect.Top), new System.Drawing.Size(rect.Width, rect.Height));
           System.Drawing.Bitmap drawBitmap = new System.Drawing.Bitmap(imageRect.Width, imageRect.Height);
           TORREBEX.Core.ThemeForm.MyGraphics.GraphicsPathHelper.CreateLayoutImage((System.Drawing.Bitmap) this.DockPane.DockPanel.ActiveTabTileBackgroundImage, drawBitmap, this.DockPane.DockPanel.ActiveTabTileBackgroundImageLayout);
-          g.DrawImage((System.Drawing.Image) drawBitmap, imageRect);
+          g.DrawImage(drawBitmap, imageRect);
         }
         if (this.DockPane.DockPanel.ActiveTabBackgroundImage != null)
         {
           System.Drawing.Rectangle imageRect = new System.Drawing.Rectangle(new System.Drawing.Point(rect.Left, rect.Top), new System.Drawing.Size(rect.Width, rect.Height));
           System.Drawing.Bitmap drawBitmap = new System.Drawing.Bitmap(imageRect.Width, imageRect.Height);
           TORREBEX.Core.ThemeForm.MyGraphics.GraphicsPathHelper.CreateLayoutImage((System.Drawing.Bitmap) this.DockPane.DockPanel.ActiveTabBackgroundImage, drawBitmap, this.DockPane.DockPanel.ActiveTabBackgroundImageLayout);
-          g.DrawImage((System.Drawing.Image) drawBitmap, imageRect);
+          g.DrawImage(drawBitmap, imageRect);
         }
-        TORREBEX.Core.TabPaintEventArgs e = new TORREBEX.Core.TabPaintEventArgs(graphics, tabRect, true, this.GetTabs().IndexOf((TORREBEX.Core.DockPaneStripBase.Tab) tab), tab.Content.DockHandler.TabText);
+        TORREBEX.Core.TabPaintEventArgs e = new TORREBEX.Core.TabPaintEventArgs(graphics, tabRect, true, this.GetTabs().IndexOf(tab), tab.Content.DockHandler.TabText);
         this.DockPane.DockPanel.OnDocumentTabPaint(tab, e);
         System.Drawing.Color textColor = this.DockPane.DockPanel.Skin.DockPaneStripSkin.DocumentGradient().ActiveTabGradient().TextColor;
         if (this.DockPane.IsActiveDocumentPane)
-          System.Windows.Forms.TextRenderer.DrawText((System.Drawing.IDeviceContext) g, tab.Content.DockHandler.TabText, this.TabFont(), rtlTextRect, textColor, this.DocumentTextFormat());
+          System.Windows.Forms.TextRenderer.DrawText(g, tab.Content.DockHandler.TabText, this.TabFont(), rtlTextRect, textColor, this.DocumentTextFormat());
         else
-          System.Windows.Forms.TextRenderer.DrawText((System.Drawing.IDeviceContext) g, tab.Content.DockHandler.TabText, this.TabFont(), rtlTextRect, textColor, this.DocumentTextFormat());
+          System.Windows.Forms.TextRenderer.DrawText(g, tab.Content.DockHandler.TabText, this.TabFont(), rtlTextRect, textColor, this.DocumentTextFormat());
       }
       else
       {
@@ -1673,12 +1673,12 @@ namespace DockingUi
         System.Drawing.Drawing2D.LinearGradientBrush brush = new System.Drawing.Drawing2D.LinearGradientBrush(fillRect, startColor, endColor, gradientMode);
         try
         {
-          g.FillPath((System.Drawing.Brush) brush, path);
+          g.FillPath(brush, path);
         }
         finally
         {
           if (brush != null)
-            ((System.IDisposable) brush).Dispose();
+            brush.Dispose();
         }
         if (this.DockPane.DockPanel.ShowTabBorder)
         {
@@ -1694,21 +1694,21 @@ namespace DockingUi
             imageRect = new System.Drawing.Rectangle(new System.Drawing.Point(rect.Left, rect.Top), new System.Drawing.Size(rect.Width, rect.Height));
           System.Drawing.Bitmap drawBitmap = new System.Drawing.Bitmap(imageRect.Width, imageRect.Height);
           TORREBEX.Core.ThemeForm.MyGraphics.GraphicsPathHelper.CreateLayoutImage((System.Drawing.Bitmap) this.DockPane.DockPanel.InactiveTabTileBackgroundImage, drawBitmap, this.DockPane.DockPanel.InactiveTabTileBackgroundImageLayout);
-          g.DrawImage((System.Drawing.Image) drawBitmap, imageRect);
+          g.DrawImage(drawBitmap, imageRect);
         }
         if (this.DockPane.DockPanel.InactiveTabBackgroundImage != null)
         {
           System.Drawing.Rectangle imageRect = new System.Drawing.Rectangle(new System.Drawing.Point(rect.Left, rect.Top), new System.Drawing.Size(rect.Width, rect.Height));
           System.Drawing.Bitmap drawBitmap = new System.Drawing.Bitmap(imageRect.Width, imageRect.Height);
           TORREBEX.Core.ThemeForm.MyGraphics.GraphicsPathHelper.CreateLayoutImage((System.Drawing.Bitmap) this.DockPane.DockPanel.InactiveTabBackgroundImage, drawBitmap, this.DockPane.DockPanel.InactiveTabBackgroundImageLayout);
-          g.DrawImage((System.Drawing.Image) drawBitmap, imageRect);
+          g.DrawImage(drawBitmap, imageRect);
         }
         // The inactive branch passes the tab's position in VisibleTabs; the active branch passes
         // its index among all tabs.
         TORREBEX.Core.TabPaintEventArgs e = new TORREBEX.Core.TabPaintEventArgs(graphics, tabRect, false, this.VisibleTabs().IndexOf(tab), tab.Content.DockHandler.TabText);
         this.DockPane.DockPanel.OnDocumentTabPaint(tab, e);
         System.Drawing.Color textColor = this.DockPane.DockPanel.Skin.DockPaneStripSkin.DocumentGradient().InactiveTabGradient().TextColor;
-        System.Windows.Forms.TextRenderer.DrawText((System.Drawing.IDeviceContext) g, tab.Content.DockHandler.TabText, this.TabFont(), rtlTextRect, textColor, this.DocumentTextFormat());
+        System.Windows.Forms.TextRenderer.DrawText(g, tab.Content.DockHandler.TabText, this.TabFont(), rtlTextRect, textColor, this.DocumentTextFormat());
       }
       if (rtlRect.Contains(rtlIconRect) && this.DockPane.DockPanel.ShowDocumentIcon)
         g.DrawIcon(tab.Content.DockHandler.Icon, rtlIconRect);
@@ -1727,7 +1727,7 @@ namespace DockingUi
           this.DockPane.DockPanel.OnTabCloseButtonPaint(tab, e);
         }
         else
-          g.DrawImage((System.Drawing.Image) Ui.Images.ImageResources2.GetCloseBitmap(), rtlCloseRect);
+          g.DrawImage(Ui.Images.ImageResources2.GetCloseBitmap(), rtlCloseRect);
       }
       if (this.DockPane.DockPanel.ShowTabStripBottomSeptalLine)
       {
@@ -1742,45 +1742,45 @@ namespace DockingUi
       int edgeOffsetY = 2;
       if (this.DockPane.DockPanel.TabPageStyle != TORREBEX.Core.PluginPanel.TabStyle.Trapezoid)
         return;
-      if (this.DockPane.DockPanel.ActiveTabLeftBackgroundImage != null && (TORREBEX.Core.IDockContent) this.DockPane.ActiveContent == tab.Content)
+      if (this.DockPane.DockPanel.ActiveTabLeftBackgroundImage != null && this.DockPane.ActiveContent == tab.Content)
       {
         int width = this.DockPane.DockPanel.ActiveTabLeftBackgroundImage.Width;
         System.Drawing.Rectangle imageRect = new System.Drawing.Rectangle(new System.Drawing.Point(rect.Left - edgeOffsetX, rect.Top - edgeOffsetY), new System.Drawing.Size(width, rect.Height));
         System.Drawing.Bitmap drawBitmap = new System.Drawing.Bitmap(imageRect.Width, imageRect.Height);
         TORREBEX.Core.ThemeForm.MyGraphics.GraphicsPathHelper.CreateLayoutImage((System.Drawing.Bitmap) this.DockPane.DockPanel.ActiveTabLeftBackgroundImage, drawBitmap, System.Windows.Forms.ImageLayout.None);
-        g.DrawImage((System.Drawing.Image) drawBitmap, imageRect);
+        g.DrawImage(drawBitmap, imageRect);
       }
-      if (this.DockPane.DockPanel.ActiveTabRightBackgroundImage != null && (TORREBEX.Core.IDockContent) this.DockPane.ActiveContent == tab.Content)
+      if (this.DockPane.DockPanel.ActiveTabRightBackgroundImage != null && this.DockPane.ActiveContent == tab.Content)
       {
         int width = this.DockPane.DockPanel.ActiveTabRightBackgroundImage.Width;
         System.Drawing.Rectangle imageRect = new System.Drawing.Rectangle(new System.Drawing.Point(rect.Right - width + edgeOffsetX, rect.Top - edgeOffsetY), new System.Drawing.Size(width, rect.Height));
         System.Drawing.Bitmap drawBitmap = new System.Drawing.Bitmap(imageRect.Width, imageRect.Height);
         TORREBEX.Core.ThemeForm.MyGraphics.GraphicsPathHelper.CreateLayoutImage((System.Drawing.Bitmap) this.DockPane.DockPanel.ActiveTabRightBackgroundImage, drawBitmap, System.Windows.Forms.ImageLayout.None);
-        g.DrawImage((System.Drawing.Image) drawBitmap, imageRect);
+        g.DrawImage(drawBitmap, imageRect);
       }
-      if (this.DockPane.DockPanel.InactiveTabLeftBackgroundImage != null && !((TORREBEX.Core.IDockContent) this.DockPane.ActiveContent == tab.Content))
+      if (this.DockPane.DockPanel.InactiveTabLeftBackgroundImage != null && !(this.DockPane.ActiveContent == tab.Content))
       {
         int width = this.DockPane.DockPanel.InactiveTabLeftBackgroundImage.Width;
         System.Drawing.Rectangle imageRect = new System.Drawing.Rectangle(new System.Drawing.Point(rect.Left - edgeOffsetX, rect.Top - edgeOffsetY), new System.Drawing.Size(width, rect.Height / 2 + 1));
         System.Drawing.Bitmap drawBitmap = new System.Drawing.Bitmap(imageRect.Width, imageRect.Height);
         TORREBEX.Core.ThemeForm.MyGraphics.GraphicsPathHelper.CreateLayoutImage((System.Drawing.Bitmap) this.DockPane.DockPanel.InactiveTabLeftBackgroundImage, drawBitmap, System.Windows.Forms.ImageLayout.None);
-        g.DrawImage((System.Drawing.Image) drawBitmap, imageRect);
+        g.DrawImage(drawBitmap, imageRect);
       }
-      if (this.DockPane.DockPanel.InactiveTabLeftBackgroundImage != null && !((TORREBEX.Core.IDockContent) this.DockPane.ActiveContent == tab.Content))
+      if (this.DockPane.DockPanel.InactiveTabLeftBackgroundImage != null && !(this.DockPane.ActiveContent == tab.Content))
       {
         int width = this.DockPane.DockPanel.InactiveTabLeftBackgroundImage.Width;
         System.Drawing.Rectangle imageRect = new System.Drawing.Rectangle(new System.Drawing.Point(rect.Left - edgeOffsetX, rect.Top - edgeOffsetY), new System.Drawing.Size(width, rect.Height));
         System.Drawing.Bitmap drawBitmap = new System.Drawing.Bitmap(imageRect.Width, imageRect.Height);
         TORREBEX.Core.ThemeForm.MyGraphics.GraphicsPathHelper.CreateLayoutImage((System.Drawing.Bitmap) this.DockPane.DockPanel.InactiveTabLeftBackgroundImage, drawBitmap, System.Windows.Forms.ImageLayout.None);
-        g.DrawImage((System.Drawing.Image) drawBitmap, imageRect);
+        g.DrawImage(drawBitmap, imageRect);
       }
-      if (this.DockPane.DockPanel.InactiveTabRightBackgroundImage == null || (TORREBEX.Core.IDockContent) this.DockPane.ActiveContent == tab.Content)
+      if (this.DockPane.DockPanel.InactiveTabRightBackgroundImage == null || this.DockPane.ActiveContent == tab.Content)
         return;
       int rightWidth = this.DockPane.DockPanel.InactiveTabRightBackgroundImage.Width;
       System.Drawing.Rectangle rightRect = new System.Drawing.Rectangle(new System.Drawing.Point(rect.Right - rightWidth + edgeOffsetX, rect.Top - edgeOffsetY), new System.Drawing.Size(rightWidth, rect.Height));
       System.Drawing.Bitmap rightBitmap = new System.Drawing.Bitmap(rightRect.Width, rightRect.Height);
       TORREBEX.Core.ThemeForm.MyGraphics.GraphicsPathHelper.CreateLayoutImage((System.Drawing.Bitmap) this.DockPane.DockPanel.InactiveTabRightBackgroundImage, rightBitmap, System.Windows.Forms.ImageLayout.None);
-      g.DrawImage((System.Drawing.Image) rightBitmap, rightRect);
+      g.DrawImage(rightBitmap, rightRect);
     }
 
     protected override void OnMouseMove(System.Windows.Forms.MouseEventArgs e)
@@ -1831,7 +1831,7 @@ namespace DockingUi
             }
             else
               using (System.Drawing.Graphics g = this.CreateGraphics())
-                g.DrawImage((System.Drawing.Image) Ui.Images.ImageResources2.GetBitmap22(), closeRect);
+                g.DrawImage(Ui.Images.ImageResources2.GetBitmap22(), closeRect);
           }
           // Remembered so the normal image can be restored once the pointer leaves the button. The
           // tab-text tooltip is suppressed while over it.
@@ -1856,32 +1856,28 @@ namespace DockingUi
             }
             else
               using (System.Drawing.Graphics g = this.CreateGraphics())
-                g.DrawImage((System.Drawing.Image) Ui.Images.ImageResources2.GetCloseBitmap(), closeRect);
+                g.DrawImage(Ui.Images.ImageResources2.GetCloseBitmap(), closeRect);
           }
           if (this.closeButtonHovered)
           {
-            if ((TORREBEX.Core.IDockContent) this.DockPane.ActiveContent == this.GetTabs().TabAt(index).Content)
+            if (this.DockPane.ActiveContent == this.GetTabs().TabAt(index).Content)
             {
-              System.Drawing.Color transparent1 = System.Drawing.Color.Transparent;
-              System.Drawing.Color transparent2 = System.Drawing.Color.Transparent;
               System.Drawing.Drawing2D.LinearGradientMode linearGradientMode = this.DockPane.DockPanel.Skin.DockPaneStripSkin.DocumentGradient().ActiveTabGradient().GradientMode();
-              using (System.Drawing.Drawing2D.LinearGradientBrush brush = new System.Drawing.Drawing2D.LinearGradientBrush(closeRect, transparent1, transparent2, linearGradientMode))
+              using (System.Drawing.Drawing2D.LinearGradientBrush brush = new System.Drawing.Drawing2D.LinearGradientBrush(closeRect, System.Drawing.Color.Transparent, System.Drawing.Color.Transparent, linearGradientMode))
               {
                 if (closeRect.X <= clipRight - HostedForm.CloseButtonLeftGap() - HostedForm.DocumentTextRightGap())
                   using (System.Drawing.Graphics g = this.CreateGraphics())
-                    g.FillRectangle((System.Drawing.Brush) brush, closeRect);
+                    g.FillRectangle(brush, closeRect);
               }
             }
             else
             {
-              System.Drawing.Color transparent1 = System.Drawing.Color.Transparent;
-              System.Drawing.Color transparent2 = System.Drawing.Color.Transparent;
               System.Drawing.Drawing2D.LinearGradientMode linearGradientMode = this.DockPane.DockPanel.Skin.DockPaneStripSkin.DocumentGradient().InactiveTabGradient().GradientMode();
-              using (System.Drawing.Drawing2D.LinearGradientBrush brush = new System.Drawing.Drawing2D.LinearGradientBrush(closeRect, transparent1, transparent2, linearGradientMode))
+              using (System.Drawing.Drawing2D.LinearGradientBrush brush = new System.Drawing.Drawing2D.LinearGradientBrush(closeRect, System.Drawing.Color.Transparent, System.Drawing.Color.Transparent, linearGradientMode))
               {
                 if (closeRect.X <= clipRight - HostedForm.CloseButtonLeftGap() - HostedForm.DocumentTextRightGap())
                   using (System.Drawing.Graphics g = this.CreateGraphics())
-                    g.FillRectangle((System.Drawing.Brush) brush, closeRect);
+                    g.FillRectangle(brush, closeRect);
               }
             }
             if (content.ShowTabCloseButton)
@@ -1897,7 +1893,7 @@ namespace DockingUi
               }
               else
                 using (System.Drawing.Graphics g = this.CreateGraphics())
-                  g.DrawImage((System.Drawing.Image) Ui.Images.ImageResources2.GetCloseBitmap(), closeRect);
+                  g.DrawImage(Ui.Images.ImageResources2.GetCloseBitmap(), closeRect);
             }
             this.closeButtonHovered = false;
           }
@@ -1937,7 +1933,7 @@ namespace DockingUi
               {
                 this.toolTip.Active = false;
               }
-              this.tabTextToolTip.Show(tabContent.Text, (System.Windows.Forms.IWin32Window) this, location);
+              this.tabTextToolTip.Show(tabContent.Text, this, location);
               this.toolTipTabIndex = index;
             }
           }
@@ -1980,7 +1976,7 @@ namespace DockingUi
         this.DockPane.DockPanel.SetTabClosing(true);
       if (!((TORREBEX.Core.DockContent) this.GetTabs().TabAt(index).Content).ShowTabCloseButton)
         return;
-      this.CloseContent((object) content, new System.EventArgs());
+      this.CloseContent(content, new System.EventArgs());
     }
 
     /// <summary>
@@ -2021,7 +2017,7 @@ namespace DockingUi
             this.DockPane.DockPanel.OnTabCloseButtonPaint(this.GetTabs().TabAt(index), e1);
           }
           else
-            this.CreateGraphics().DrawImage((System.Drawing.Image) Ui.Images.ImageResources2.GetBitmap21(), rectangle);
+            this.CreateGraphics().DrawImage(Ui.Images.ImageResources2.GetBitmap21(), rectangle);
         }
         TORREBEX.Core.IDockContent pressedContent = this.GetTabs().TabAt(index).Content;
         this.pressedCloseContent = pressedContent;
@@ -2031,7 +2027,7 @@ namespace DockingUi
       }
       catch (System.Exception ex)
       {
-        TORREBEX.Core.UcfContext.LogException(ex, (string) null);
+        TORREBEX.Core.UcfContext.LogException(ex, null);
         return false;
       }
     }
@@ -2063,7 +2059,7 @@ namespace DockingUi
         // Any other outside click leaves full screen; nothing happens when full screen is off.
         if (this.FullScreenButton().CheckState() != 1)
           return;
-        this.FullScreenButton_Click((object) this.FullScreenButton(), new System.EventArgs());
+        this.FullScreenButton_Click(this.FullScreenButton(), new System.EventArgs());
       }
       catch
       {
@@ -2085,7 +2081,7 @@ namespace DockingUi
           {
             TORREBEX.Core.IDockContent content = tab.Content;
             System.Windows.Forms.ToolStripItem item = menu.Items.Add(content.DockHandler.TabText);
-            item.Tag = (object) tab.Content;
+            item.Tag = tab.Content;
             item.Click += new System.EventHandler(this.OverflowItem_Click);
           }
         }
@@ -2099,7 +2095,7 @@ namespace DockingUi
           TORREBEX.Core.IDockContent content = tab.Content;
           System.Windows.Forms.ToolStripItem toolStripItem = this.OverflowMenu().Items.Add(content.DockHandler.TabText);
           this.OverflowMenu().RenderMode = System.Windows.Forms.ToolStripRenderMode.Professional;
-          this.OverflowMenu().Renderer = (System.Windows.Forms.ToolStripRenderer) new HostedForm.OverflowMenuRenderer((System.Windows.Forms.ProfessionalColorTable) new HostedForm.OverflowColorTable(this.DockPane.DockPanel));
+          this.OverflowMenu().Renderer = new HostedForm.OverflowMenuRenderer(new HostedForm.OverflowColorTable(this.DockPane.DockPanel));
           this.OverflowMenu().DropShadowEnabled = false;
           this.OverflowMenu().Paint -= new System.Windows.Forms.PaintEventHandler(this.OverflowMenu_Paint);
           this.OverflowMenu().Paint += new System.Windows.Forms.PaintEventHandler(this.OverflowMenu_Paint);
@@ -2109,8 +2105,8 @@ namespace DockingUi
           // Items have a fixed width of 500 px and a height of the font height plus 16 px.
           toolStripItem.Width = 500;
           toolStripItem.Height = toolStripItem.Font.Height + 16;
-          toolStripItem.Tag = (object) tab.Content;
-          toolStripItem.Image = (System.Drawing.Image) null;
+          toolStripItem.Tag = tab.Content;
+          toolStripItem.Image = null;
           toolStripItem.Font = this.DockPane.DockPanel.OverFlowMenuFont;
           toolStripItem.ForeColor = this.DockPane.DockPanel.OverFlowMenuFontColor;
           toolStripItem.BackColor = this.DockPane.DockPanel.OverFlowMenuBackColor;
@@ -2126,7 +2122,7 @@ namespace DockingUi
       // Coordinates are relative to the button. The menu's right edge ends 15 px right of the
       // button's right edge, using menu.Width from before the menu is shown.
       x += this.OverflowButton().ButtonWidth() - menu.Width + 15;
-      menu.Show((System.Windows.Forms.Control) this.OverflowButton(), x, y);
+      menu.Show(this.OverflowButton(), x, y);
     }
 
     private void OverflowMenu_VisibleChanged(object sender, System.EventArgs e)
@@ -2152,7 +2148,7 @@ namespace DockingUi
         return;
       if (this.DockPane.DockPanel.UseDefaultOverflowMenuPainting())
       {
-        System.Drawing.Brush brush = (System.Drawing.Brush) new System.Drawing.SolidBrush(this.DockPane.DockPanel.OverFlowMenuBackColor);
+        System.Drawing.Brush brush = new System.Drawing.SolidBrush(this.DockPane.DockPanel.OverFlowMenuBackColor);
         e.Graphics.FillRectangle(brush, 0, 0, contextMenuStrip.Width, contextMenuStrip.Height);
       }
       else
@@ -2166,21 +2162,21 @@ namespace DockingUi
         return;
       if (this.DockPane.DockPanel.UseDefaultOverflowItemPainting())
       {
-        System.Drawing.Brush backBrush = (System.Drawing.Brush) new System.Drawing.SolidBrush(toolStripItem.BackColor);
-        if ((System.Windows.Forms.ToolStripItem) this.hoveredMenuItem == toolStripItem)
-          backBrush = (System.Drawing.Brush) new System.Drawing.SolidBrush(this.DockPane.DockPanel.Skin.DockPaneStripSkin.DocumentGradient().DockStripGradient().StartColor);
+        System.Drawing.Brush backBrush = new System.Drawing.SolidBrush(toolStripItem.BackColor);
+        if (this.hoveredMenuItem == toolStripItem)
+          backBrush = new System.Drawing.SolidBrush(this.DockPane.DockPanel.Skin.DockPaneStripSkin.DocumentGradient().DockStripGradient().StartColor);
         // The last 2 pixel rows are left for the separator lines.
         e.Graphics.FillRectangle(backBrush, 0, 0, toolStripItem.Width, toolStripItem.Height - 2);
         // Text is drawn at a fixed offset of (30, 7).
-        e.Graphics.DrawString(toolStripItem.Text, toolStripItem.Font, (System.Drawing.Brush) new System.Drawing.SolidBrush(toolStripItem.ForeColor), 30f, 7f);
+        e.Graphics.DrawString(toolStripItem.Text, toolStripItem.Font, new System.Drawing.SolidBrush(toolStripItem.ForeColor), 30f, 7f);
         // Two 1 px separator lines at the bottom, in the up and down septal colours, inset 5 px at
         // each end. The 5 px ends are painted in the item's back colour.
-        e.Graphics.DrawLine(new System.Drawing.Pen((System.Drawing.Brush) new System.Drawing.SolidBrush(toolStripItem.BackColor), 1f), new System.Drawing.Point(0, toolStripItem.Height - 2), new System.Drawing.Point(5, toolStripItem.Height - 2));
-        e.Graphics.DrawLine(new System.Drawing.Pen((System.Drawing.Brush) new System.Drawing.SolidBrush(this.DockPane.DockPanel.OverFlowMenuUpSeptalLineColor), 1f), new System.Drawing.Point(5, toolStripItem.Height - 2), new System.Drawing.Point(this.OverflowMenu().Width - 5, toolStripItem.Height - 2));
-        e.Graphics.DrawLine(new System.Drawing.Pen((System.Drawing.Brush) new System.Drawing.SolidBrush(toolStripItem.BackColor), 1f), new System.Drawing.Point(this.OverflowMenu().Width - 5, toolStripItem.Height - 2), new System.Drawing.Point(this.OverflowMenu().Width, toolStripItem.Height - 2));
-        e.Graphics.DrawLine(new System.Drawing.Pen((System.Drawing.Brush) new System.Drawing.SolidBrush(toolStripItem.BackColor), 1f), new System.Drawing.Point(0, toolStripItem.Height - 1), new System.Drawing.Point(5, toolStripItem.Height - 1));
-        e.Graphics.DrawLine(new System.Drawing.Pen((System.Drawing.Brush) new System.Drawing.SolidBrush(this.DockPane.DockPanel.OverFlowMenuDownSeptalLineColor), 1f), new System.Drawing.Point(5, toolStripItem.Height - 1), new System.Drawing.Point(this.OverflowMenu().Width - 5, toolStripItem.Height - 1));
-        e.Graphics.DrawLine(new System.Drawing.Pen((System.Drawing.Brush) new System.Drawing.SolidBrush(toolStripItem.BackColor), 1f), new System.Drawing.Point(this.OverflowMenu().Width - 5, toolStripItem.Height - 1), new System.Drawing.Point(this.OverflowMenu().Width, toolStripItem.Height - 1));
+        e.Graphics.DrawLine(new System.Drawing.Pen(new System.Drawing.SolidBrush(toolStripItem.BackColor), 1f), new System.Drawing.Point(0, toolStripItem.Height - 2), new System.Drawing.Point(5, toolStripItem.Height - 2));
+        e.Graphics.DrawLine(new System.Drawing.Pen(new System.Drawing.SolidBrush(this.DockPane.DockPanel.OverFlowMenuUpSeptalLineColor), 1f), new System.Drawing.Point(5, toolStripItem.Height - 2), new System.Drawing.Point(this.OverflowMenu().Width - 5, toolStripItem.Height - 2));
+        e.Graphics.DrawLine(new System.Drawing.Pen(new System.Drawing.SolidBrush(toolStripItem.BackColor), 1f), new System.Drawing.Point(this.OverflowMenu().Width - 5, toolStripItem.Height - 2), new System.Drawing.Point(this.OverflowMenu().Width, toolStripItem.Height - 2));
+        e.Graphics.DrawLine(new System.Drawing.Pen(new System.Drawing.SolidBrush(toolStripItem.BackColor), 1f), new System.Drawing.Point(0, toolStripItem.Height - 1), new System.Drawing.Point(5, toolStripItem.Height - 1));
+        e.Graphics.DrawLine(new System.Drawing.Pen(new System.Drawing.SolidBrush(this.DockPane.DockPanel.OverFlowMenuDownSeptalLineColor), 1f), new System.Drawing.Point(5, toolStripItem.Height - 1), new System.Drawing.Point(this.OverflowMenu().Width - 5, toolStripItem.Height - 1));
+        e.Graphics.DrawLine(new System.Drawing.Pen(new System.Drawing.SolidBrush(toolStripItem.BackColor), 1f), new System.Drawing.Point(this.OverflowMenu().Width - 5, toolStripItem.Height - 1), new System.Drawing.Point(this.OverflowMenu().Width, toolStripItem.Height - 1));
       }
       else
         this.DockPane.DockPanel.OnOverflowItemPaint(sender, e);
@@ -2188,7 +2184,7 @@ namespace DockingUi
 
     private void OverflowItem_MouseLeave(object sender, System.EventArgs e)
     {
-      this.hoveredMenuItem = (System.Windows.Forms.ToolStripItem) null;
+      this.hoveredMenuItem = null;
     }
 
     private void OverflowItem_MouseEnter(object sender, System.EventArgs e)
@@ -2266,9 +2262,9 @@ namespace DockingUi
     internal void ClearContents()
     {
       this.SetVisibleTabs(new System.Collections.Generic.List<HostedForm.DockPaneTab>());
-      this.hoveredTab = (HostedForm.DockPaneTab) null;
+      this.hoveredTab = null;
       this.lastHoveredTabRect = System.Drawing.Rectangle.Empty;
-      this.pressedCloseContent = (TORREBEX.Core.IDockContent) null;
+      this.pressedCloseContent = null;
       this.toolTipTabIndex = -1;
     }
 
@@ -2312,7 +2308,7 @@ namespace DockingUi
       System.Drawing.Point location = new System.Drawing.Point(x, y);
       if (this.DockPane.DockPanel.ShowFullScreenButton)
       {
-        this.FullScreenButton().Bounds = RectangleHelper.RtlTransform((System.Windows.Forms.Control) this, new System.Drawing.Rectangle(location, fullScreenSize));
+        this.FullScreenButton().Bounds = RectangleHelper.RtlTransform(this, new System.Drawing.Rectangle(location, fullScreenSize));
         // The delayed F11 tip is started on every layout while it is pending. The pending flag is
         // cleared only once the tip has been shown on the UI thread.
         if (this.DockPane.DockPanel.IsF11TipPending() && this.DockPane.DockPanel.EnableF11 && this.DockPane.DockPanel.ShowStripWithoutPlugin)
@@ -2331,7 +2327,7 @@ namespace DockingUi
         location.Offset(-15, 0);
       // Vertically centred on the full-screen button.
       location.Offset(0, (fullScreenHeight - overflowHeight) / 2);
-      this.OverflowButton().Bounds = RectangleHelper.RtlTransform((System.Windows.Forms.Control) this, new System.Drawing.Rectangle(location, overflowSize));
+      this.OverflowButton().Bounds = RectangleHelper.RtlTransform(this, new System.Drawing.Rectangle(location, overflowSize));
     }
 
     private void CloseContent(object sender, System.EventArgs e)
@@ -2391,10 +2387,10 @@ namespace DockingUi
       }
       // Updated only when the text changes and the tab-text tooltip is not active. Toggling Active
       // off and on makes the new text take effect.
-      if (this.toolTip.GetToolTip((System.Windows.Forms.Control) this) != text && (this.tabTextToolTip == null || !this.tabTextToolTip.Active))
+      if (this.toolTip.GetToolTip(this) != text && (this.tabTextToolTip == null || !this.tabTextToolTip.Active))
       {
         this.toolTip.Active = false;
-        this.toolTip.SetToolTip((System.Windows.Forms.Control) this, text);
+        this.toolTip.SetToolTip(this, text);
         this.toolTip.Active = true;
       }
       // Re-arms MouseHover so it fires again without the pointer leaving the control.
@@ -2413,10 +2409,10 @@ namespace DockingUi
       // Runs on a worker thread: it waits 500 ms, then hands over to the button's UI thread.
       // Nothing is shown while the button has no handle.
       System.Threading.Thread.Sleep(500);
-      System.ComponentModel.ISynchronizeInvoke isynchronizeInvoke = (System.ComponentModel.ISynchronizeInvoke) this.FullScreenButton();
-      if (!isynchronizeInvoke.InvokeRequired)
+      System.ComponentModel.ISynchronizeInvoke button = this.FullScreenButton();
+      if (!button.InvokeRequired)
         return;
-      isynchronizeInvoke.BeginInvoke((System.Delegate) new System.Action(this.ShowF11Tip), (object[]) null);
+      button.BeginInvoke(new System.Action(this.ShowF11Tip), null);
     }
 
     private void ShowF11Tip()
@@ -2427,7 +2423,7 @@ namespace DockingUi
           return;
         // Shown 20 px below the button for 5 s; then focus moves to the button and the pending
         // flag is cleared. A failure leaves the flag set, so a later layout tries again.
-        this.FullScreenButton().ButtonToolTip().Show(TORREBEX.Core.Strings.Plugin_Docking_PressF11FullScreen, (System.Windows.Forms.IWin32Window) this.FullScreenButton(), 0, 20, 5000);
+        this.FullScreenButton().ButtonToolTip().Show(TORREBEX.Core.Strings.Plugin_Docking_PressF11FullScreen, this.FullScreenButton(), 0, 20, 5000);
         this.FullScreenButton().Focus();
         this.DockPane.DockPanel.SetF11TipPending(false);
       }
