@@ -32,110 +32,110 @@ namespace CoreUtils {
 
         #region Methods
 
-        internal static void LogException(Exception e, string g = null) {
-            logger.LogException(e, g, HSLogFormat.Detail);
+        internal static void LogException(Exception ex, string location = null) {
+            logger.LogException(ex, location, HSLogFormat.Detail);
         }
 
-        internal static bool InheritsFrom(Type e, Type g) {
-            // A null type inherits from nothing. A null g is not checked and throws at
-            // g.IsInterface.
-            if(e == null)
+        internal static bool InheritsFrom(Type type, Type baseType) {
+            // A null type inherits from nothing. A null baseType is not checked and throws at
+            // baseType.IsInterface.
+            if(type == null)
                 return false;
-            else if(g.IsInterface && e.GetInterfaces().Any(s => s.Name == g.Name))
+            else if(baseType.IsInterface && type.GetInterfaces().Any(s => s.Name == baseType.Name))
                 return true;
-            else if(e == g)
+            else if(type == baseType)
                 return true;
-            else if(e.BaseType == null)
+            else if(type.BaseType == null)
                 return false;
 
-            // Walks up the base-type chain recursively until it finds g or reaches a type with no
-            // base.
-            Type tmpType = e.BaseType;
+            // Walks up the base-type chain recursively until it finds baseType or reaches a type
+            // with no base.
+            Type tmpType = type.BaseType;
 
-            if(tmpType == g)
+            if(tmpType == baseType)
                 return true;
-            else if(InheritsFrom(tmpType, g))
+            else if(InheritsFrom(tmpType, baseType))
                 return true;
             else
                 return false;
         }
 
-        internal static DockAlignment ToDockAlignment(this DockDirection e) {
-            DockAlignment c = DockAlignment.None;
+        internal static DockAlignment ToDockAlignment(this DockDirection direction) {
+            DockAlignment alignment = DockAlignment.None;
 
-            switch(e) {
+            switch(direction) {
                 // The Out directions map to the same alignment as the plain ones. Unknown values
                 // fall through to None.
                 case DockDirection.None:
-                    c = DockAlignment.None;
+                    alignment = DockAlignment.None;
                     break;
 
                 case DockDirection.Left:
                 case DockDirection.OutLeft:
-                    c = DockAlignment.Left;
+                    alignment = DockAlignment.Left;
                     break;
 
                 case DockDirection.Right:
                 case DockDirection.OutRight:
-                    c = DockAlignment.Right;
+                    alignment = DockAlignment.Right;
                     break;
 
                 case DockDirection.Top:
                 case DockDirection.OutTop:
-                    c = DockAlignment.Top;
+                    alignment = DockAlignment.Top;
                     break;
 
                 case DockDirection.Bottom:
                 case DockDirection.OutBottom:
-                    c = DockAlignment.Bottom;
+                    alignment = DockAlignment.Bottom;
                     break;
 
                 default:
                     break;
             }
 
-            return c;
+            return alignment;
         }
 
-        internal static DockState ToDockState(this DockDirection e) {
+        internal static DockState ToDockState(this DockDirection direction) {
             // Only the Out directions give an edge dock state. Plain Left, Right, Top, Bottom and
             // any other value give Document.
-            DockState c = DockState.Document;
+            DockState state = DockState.Document;
 
-            switch(e) {
+            switch(direction) {
                 case DockDirection.None:
-                    c = DockState.Document;
+                    state = DockState.Document;
                     break;
 
                 case DockDirection.OutLeft:
-                    c = DockState.DockLeft;
+                    state = DockState.DockLeft;
                     break;
 
                 case DockDirection.OutRight:
-                    c = DockState.DockRight;
+                    state = DockState.DockRight;
                     break;
 
                 case DockDirection.OutTop:
-                    c = DockState.DockTop;
+                    state = DockState.DockTop;
                     break;
 
                 case DockDirection.OutBottom:
-                    c = DockState.DockBottom;
+                    state = DockState.DockBottom;
                     break;
 
                 default:
                     break;
             }
 
-            return c;
+            return state;
         }
 
-        internal static bool IsAutoHide(DockState e) {
-            return e == DockState.DockLeftAutoHide || e == DockState.DockRightAutoHide || e == DockState.DockTopAutoHide || e == DockState.DockBottomAutoHide;
+        internal static bool IsAutoHide(DockState state) {
+            return state == DockState.DockLeftAutoHide || state == DockState.DockRightAutoHide || state == DockState.DockTopAutoHide || state == DockState.DockBottomAutoHide;
         }
 
         //get settings from app.config
-        internal static string ReadConfigValue(string e) {
+        internal static string ReadConfigValue(string key) {
             try {
                 //open config file of consumer
                 XmlDocument xdoc = new XmlDocument();
@@ -148,7 +148,7 @@ namespace CoreUtils {
                     if(xe.Name.Equals(Literals.LookupTable.yW8UFEMuF0(2532))) {
                         foreach(XmlNode xn in xe.ChildNodes) {
                             //if node is 'add' and 'key' attribute value is the one we look for
-                            if(xn.Name.Equals(Literals.LookupTable.yW8UFEMuF0(2558)) && xn.Attributes[0].Value.Equals(e)) {
+                            if(xn.Name.Equals(Literals.LookupTable.yW8UFEMuF0(2558)) && xn.Attributes[0].Value.Equals(key)) {
                                 //return value of 'value' attribute
                                 return xn.Attributes[1].Value;
                             }
@@ -165,7 +165,7 @@ namespace CoreUtils {
         }
 
         //save a setting into app.config, in the section ReadConfigValue reads
-        internal static void WriteConfigValue(string e, string g) {
+        internal static void WriteConfigValue(string key, string value) {
             string file = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
             string section = Literals.LookupTable.yW8UFEMuF0(2532);
             string entry = Literals.LookupTable.yW8UFEMuF0(2558);
@@ -189,14 +189,14 @@ namespace CoreUtils {
                 xs = (XmlElement)xdoc.DocumentElement.AppendChild(xdoc.CreateElement(section));
             }
 
-            XmlNode xn = xs.ChildNodes.Cast<XmlNode>().FirstOrDefault(s => s.Name.Equals(entry) && s.Attributes[0].Value.Equals(e));
+            XmlNode xn = xs.ChildNodes.Cast<XmlNode>().FirstOrDefault(s => s.Name.Equals(entry) && s.Attributes[0].Value.Equals(key));
             if(xn == null) {
                 XmlElement add = xdoc.CreateElement(entry);
-                add.SetAttribute("key", e);
-                add.SetAttribute("value", g);
+                add.SetAttribute("key", key);
+                add.SetAttribute("value", value);
                 xs.AppendChild(add);
             } else
-                xn.Attributes[1].Value = g;
+                xn.Attributes[1].Value = value;
             xdoc.Save(file);
         }
 

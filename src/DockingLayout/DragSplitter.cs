@@ -102,15 +102,15 @@ namespace DockingLayout {
         /// <summary>
         /// Processes Windows messages.
         /// </summary>
-        /// <param name="e">The Windows <see cref="System.Windows.Forms.Message"/> to process.</param>
-        protected override void WndProc(ref Message e) {
+        /// <param name="m">The Windows <see cref="System.Windows.Forms.Message"/> to process.</param>
+        protected override void WndProc(ref Message m) {
             // Message 0x21 is WM_MOUSEACTIVATE. It is swallowed before it reaches the base
             // procedure, so clicking the splitter does not activate it through the default
             // handling.
-            if(e.Msg == 0x21)
+            if(m.Msg == 0x21)
                 return;
 
-            base.WndProc(ref e);
+            base.WndProc(ref m);
         }
 
         #endregion Methods

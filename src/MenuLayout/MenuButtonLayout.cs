@@ -89,9 +89,9 @@ namespace MenuLayout
             menuItem = value;
         }
 
-        public MenuButtonLayout(MenuHost e)
+        public MenuButtonLayout(MenuHost owner)
         {
-            engine = e;
+            engine = owner;
             SetNeedsLayout(true);
         }
 

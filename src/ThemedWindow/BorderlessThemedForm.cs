@@ -22,9 +22,9 @@ namespace ThemedWindow
         /// Sync stays off until EnableSync, so size and location changes made while setting up are
         /// not pushed to the owner.
         /// </summary>
-        public BorderlessThemedForm(ThemeFormBase e)
+        public BorderlessThemedForm(ThemeFormBase owner)
         {
-            this.ownerForm = e;
+            this.ownerForm = owner;
             this.syncEnabled = false;
             this.InitializeStyles();
         }
@@ -159,7 +159,7 @@ namespace ThemedWindow
         /// Draws one 1-pixel ring per shadow pixel, from the outer edge inward, getting darker
         /// toward the owner.
         /// </summary>
-        private void DrawShadow(Graphics e)
+        private void DrawShadow(Graphics g)
         {
             int darkAlpha = this.GetShadowAlphaDark();
             int lightAlpha = this.GetShadowAlphaLight();
@@ -195,12 +195,12 @@ namespace ThemedWindow
             // the outer ring inside the bitmap.
             clientRectangle.Width--;
             clientRectangle.Height--;
-            e.SmoothingMode = SmoothingMode.AntiAlias;
+            g.SmoothingMode = SmoothingMode.AntiAlias;
             for (int i = 0; i < this.GetShadowWidth(); i++)
             {
                 using (Pen pen = new Pen(Color.FromArgb(lightAlpha + step * i, this.GetShadowColor())))
                 {
-                    e.DrawRectangle(pen, clientRectangle);
+                    g.DrawRectangle(pen, clientRectangle);
                 }
                 clientRectangle.Inflate(-1, -1);
             }
@@ -256,10 +256,10 @@ namespace ThemedWindow
         /// Answers WM_NCHITTEST. The eight bands don't overlap, because edges exclude the corner
         /// squares, so the order of the checks only decides speed.
         /// </summary>
-        private void HandleHitTest(ref Message e)
+        private void HandleHitTest(ref Message m)
         {
             // The cursor position arrives in screen coordinates packed into LParam.
-            int lParam = e.LParam.ToInt32();
+            int lParam = m.LParam.ToInt32();
             int x = NativeMethods.LoWord(lParam);
             int y = NativeMethods.HiWord(lParam);
             Point point = this.PointToClient(new Point(x, y));
@@ -267,58 +267,58 @@ namespace ThemedWindow
             {
                 if (this.GetTopLeftRect().Contains(point))
                 {
-                    e.Result = new IntPtr(13);
+                    m.Result = new IntPtr(ThemeFormBase.HTTOPLEFT);
                     return;
                 }
                 if (this.GetTopRect().Contains(point))
                 {
-                    e.Result = new IntPtr(12);
+                    m.Result = new IntPtr(ThemeFormBase.HTTOP);
                     return;
                 }
                 if (this.GetTopRightRect().Contains(point))
                 {
-                    e.Result = new IntPtr(14);
+                    m.Result = new IntPtr(ThemeFormBase.HTTOPRIGHT);
                     return;
                 }
                 if (this.GetLeftRect().Contains(point))
                 {
-                    e.Result = new IntPtr(10);
+                    m.Result = new IntPtr(ThemeFormBase.HTLEFT);
                     return;
                 }
                 if (this.GetRightRect().Contains(point))
                 {
-                    e.Result = new IntPtr(11);
+                    m.Result = new IntPtr(ThemeFormBase.HTRIGHT);
                     return;
                 }
                 if (this.GetBottomLeftRect().Contains(point))
                 {
-                    e.Result = new IntPtr(16);
+                    m.Result = new IntPtr(ThemeFormBase.HTBOTTOMLEFT);
                     return;
                 }
                 if (this.GetBottomRect().Contains(point))
                 {
-                    e.Result = new IntPtr(15);
+                    m.Result = new IntPtr(ThemeFormBase.HTBOTTOM);
                     return;
                 }
                 if (this.GetBottomRightRect().Contains(point))
                 {
-                    e.Result = new IntPtr(17);
+                    m.Result = new IntPtr(ThemeFormBase.HTBOTTOMRIGHT);
                     return;
                 }
             }
             // HTCLIENT for the interior, and for everything when shadow resizing is off, so the
             // system starts no resize or drag.
-            e.Result = new IntPtr(1);
+            m.Result = new IntPtr(ThemeFormBase.HTCLIENT);
         }
-        protected override void WndProc(ref Message e)
+        protected override void WndProc(ref Message m)
         {
-            // 132 is WM_NCHITTEST, and it is answered here without calling base.
-            if (e.Msg == 132)
+            // WM_NCHITTEST is answered here without calling base.
+            if (m.Msg == ThemeFormBase.WM_NCHITTEST)
             {
-                HandleHitTest(ref e);
+                HandleHitTest(ref m);
                 return;
             }
-            base.WndProc(ref e);
+            base.WndProc(ref m);
         }
 
         protected override void OnSizeChanged(EventArgs e)

@@ -30,24 +30,24 @@ namespace WeakBindings {
             return name;
         }
 
-        public void SetName(string e) {
-            name = e;
+        public void SetName(string value) {
+            name = value;
         }
 
         public string GetKey() {
             return key;
         }
 
-        public void SetKey(string e) {
-            key = e;
+        public void SetKey(string value) {
+            key = value;
         }
 
         public WeakReference GetOwner() {
             return owner;
         }
 
-        public void SetOwner(WeakReference e) {
-            owner = e;
+        public void SetOwner(WeakReference value) {
+            owner = value;
         }
 
         #endregion Methods

@@ -933,19 +933,19 @@ namespace TORREBEX.Core
             }
         }
 
-        private void OnPaneContentActived(IDockContent e, EventArgs g)
+        private void OnPaneContentActived(IDockContent content, EventArgs e)
         {
-            OnDockPanelWindowActived(e, g);
+            OnDockPanelWindowActived(content, e);
         }
 
-        private void OnPaneContentDeactiving(IDockContent e, PluginOperEventArgs g)
+        private void OnPaneContentDeactiving(IDockContent content, PluginOperEventArgs e)
         {
-            OnDockPanelWindowDeactiving(e, g);
+            OnDockPanelWindowDeactiving(content, e);
         }
 
-        private void OnPaneContentDeactived(IDockContent e, EventArgs g)
+        private void OnPaneContentDeactived(IDockContent content, EventArgs e)
         {
-            OnDockPanelWindowDeactived(e, g);
+            OnDockPanelWindowDeactived(content, e);
         }
 
         /// <summary>

@@ -204,17 +204,17 @@ namespace TORREBEX.Core
         /// 生成日志实体
         /// </summary>
         /// <returns></returns>
-        private static IHsLogger CreateLogger(HSLogType e)
+        private static IHsLogger CreateLogger(HSLogType logType)
         {
             if (methodInvokeLisener != null)
             {
-                object obj = methodInvokeLisener("CreateLogger",e);
+                object obj = methodInvokeLisener("CreateLogger",logType);
                 return obj as IHsLogger;
             }
 
             IHsLogger log = null;
             {
-                log = new HsLogger(e);
+                log = new HsLogger(logType);
 
                 //设置Tag
                 if (!String.IsNullOrEmpty(UserName))
