@@ -1,4 +1,5 @@
 using System;
+using Unity.Lifetime;
 
 namespace TORREBEX.Container
 {
@@ -17,17 +18,17 @@ namespace TORREBEX.Container
         /// <summary>
         /// 注册TFrom到TTo的映射，重复注册覆盖原有注册
         /// </summary>
-        void RegisterType<TFrom, TTo>(LifetimeManager lifetimeManager) where TTo : TFrom;
+        void RegisterType<TFrom, TTo>(ITypeLifetimeManager lifetimeManager) where TTo : TFrom;
 
         /// <summary>
         /// 注册类型本身
         /// </summary>
-        void RegisterType(Type t, string name, LifetimeManager lifetimeManager = null);
+        void RegisterType(Type t, string name, ITypeLifetimeManager lifetimeManager = null);
 
         /// <summary>
         /// 注册from到to的映射，lifetimeManager为null时每次解析创建新实例
         /// </summary>
-        void RegisterType(Type from, Type to, string name, LifetimeManager lifetimeManager = null);
+        void RegisterType(Type from, Type to, string name, ITypeLifetimeManager lifetimeManager = null);
 
         /// <summary>
         /// 解析实例

@@ -1,5 +1,6 @@
 using System;
 using Unity;
+using Unity.Lifetime;
 
 namespace TORREBEX.Container
 {
@@ -20,20 +21,20 @@ namespace TORREBEX.Container
             return container.IsRegistered(t, name);
         }
 
-        public void RegisterType<TFrom, TTo>(LifetimeManager lifetimeManager) where TTo : TFrom
+        public void RegisterType<TFrom, TTo>(ITypeLifetimeManager lifetimeManager) where TTo : TFrom
         {
             RegisterType(typeof(TFrom), typeof(TTo), null, lifetimeManager);
         }
 
-        public void RegisterType(Type t, string name, LifetimeManager lifetimeManager = null)
+        public void RegisterType(Type t, string name, ITypeLifetimeManager lifetimeManager = null)
         {
             RegisterType(t, t, name, lifetimeManager);
         }
 
-        public void RegisterType(Type from, Type to, string name, LifetimeManager lifetimeManager = null)
+        public void RegisterType(Type from, Type to, string name, ITypeLifetimeManager lifetimeManager = null)
         {
             // 没有生命周期时为瞬时注册：每次解析都创建新实例
-            container.RegisterType(from, to, name, lifetimeManager == null ? new Unity.Lifetime.TransientLifetimeManager() : lifetimeManager.CreateUnityLifetime());
+            container.RegisterType(from, to, name, lifetimeManager ?? new TransientLifetimeManager());
         }
 
         public T Resolve<T>(string name = null)

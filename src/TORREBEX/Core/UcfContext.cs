@@ -4,6 +4,7 @@ using TORREBEX.Log;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Unity.Lifetime;
 
 namespace TORREBEX.Core
 {
