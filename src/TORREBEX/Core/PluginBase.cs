@@ -138,7 +138,7 @@ namespace TORREBEX.Core
             // Starting at 0 marks the plugin as not yet opened; OnPluginActived skips the title
             // repaint while the flag is still 0.
             this.PluginStatusFlag = 0;
-            this.mTabPageMenuItems = new List<DockPane>();
+            this.mSubscribedPanes = new List<DockPane>();
             // Outside the designer the plugin listens for any pane becoming active, so it can
             // attach its activation handlers to each pane once.
             if (!DesignMode)
@@ -586,13 +586,13 @@ namespace TORREBEX.Core
             base.OnClosed(e);
             OnPluginClosed(e);
             // 关闭后从到过的窗格上移除切换处理，窗格不再引用此插件
-            foreach (DockPane pane in mTabPageMenuItems)
+            foreach (DockPane pane in mSubscribedPanes)
             {
                 pane.RemoveParentContentActived(new Action<IDockContent, EventArgs>(OnPaneContentActived));
                 pane.RemoveParentContentDeactiving(new Action<IDockContent, PluginOperEventArgs>(OnPaneContentDeactiving));
                 pane.RemoveParentContentDeactived(new Action<IDockContent, EventArgs>(OnPaneContentDeactived));
             }
-            mTabPageMenuItems.Clear();
+            mSubscribedPanes.Clear();
             // IsClosed is set after the close handlers have run, which lets callers see that the
             // plugin close events have already fired and not raise them again.
             IsClosed = true;
@@ -923,10 +923,10 @@ namespace TORREBEX.Core
         {
             // Each pane gets its handlers attached only once, because panes already recorded in
             // this list are skipped.
-            var finddefaultpane = mTabPageMenuItems.FirstOrDefault(s => s.Equals(pane));
+            var finddefaultpane = mSubscribedPanes.FirstOrDefault(s => s.Equals(pane));
             if (finddefaultpane == null)
             {
-                mTabPageMenuItems.Add(pane);
+                mSubscribedPanes.Add(pane);
                 pane.AddParentContentActived(new Action<IDockContent, EventArgs>(OnPaneContentActived));
                 pane.AddParentContentDeactiving(new Action<IDockContent, PluginOperEventArgs>(OnPaneContentDeactiving));
                 pane.AddParentContentDeactived(new Action<IDockContent, EventArgs>(OnPaneContentDeactived));
@@ -1009,6 +1009,6 @@ namespace TORREBEX.Core
         }
 
         private int mPluginStatusFlag;
-        private List<DockPane> mTabPageMenuItems;
+        private List<DockPane> mSubscribedPanes;
     }
 }
