@@ -15,11 +15,6 @@ namespace TORREBEX.Core.Tests
             return PluginOperTests.Open(id);
         }
 
-        private static PluginBase OpenBeside(string id, string prec, DockDirection direction)
-        {
-            return PluginOperTests.Oper.OpenPlugin(new PluginOpenParam(PluginOperTests.Dll, PluginOperTests.Recording, id) { PrecPluginID = prec, Direction = direction });
-        }
-
         /// <summary>
         /// 在控件上按下并在offset处松开鼠标
         /// </summary>
@@ -43,8 +38,8 @@ namespace TORREBEX.Core.Tests
             UiThread.Run(panel =>
             {
                 PluginBase a = Open("a");
-                PluginBase b = OpenBeside("b", "a", DockDirection.Right);
-                PluginBase left = OpenBeside("left", "a", DockDirection.OutLeft);
+                PluginBase b = PluginOperTests.OpenBeside("b", "a", DockDirection.Right);
+                PluginBase left = PluginOperTests.OpenBeside("left", "a", DockDirection.OutLeft);
                 UiThread.Pump();
                 DockWindow window = panel.DockWindows.First(w => w.DockState == DockState.DockLeft);
                 int width = window.Width;
@@ -65,8 +60,8 @@ namespace TORREBEX.Core.Tests
             UiThread.Run(panel =>
             {
                 PluginBase a = Open("a");
-                PluginBase b = OpenBeside("b", "a", DockDirection.Right);
-                PluginBase c = OpenBeside("c", "b", DockDirection.Bottom);
+                PluginBase b = PluginOperTests.OpenBeside("b", "a", DockDirection.Right);
+                PluginBase c = PluginOperTests.OpenBeside("c", "b", DockDirection.Bottom);
                 UiThread.Pump();
                 Rectangle bArea = Rectangle.Union(b.Pane.Bounds, c.Pane.Bounds);
 
@@ -86,7 +81,7 @@ namespace TORREBEX.Core.Tests
             UiThread.Run(panel =>
             {
                 PluginBase a = Open("a");
-                PluginBase left = OpenBeside("left", "a", DockDirection.OutLeft);
+                PluginBase left = PluginOperTests.OpenBeside("left", "a", DockDirection.OutLeft);
                 PluginBase second = PluginOperTests.Oper.OpenPlugin(new PluginOpenParam(PluginOperTests.Dll, PluginOperTests.Recording, "second") { PrecPluginID = "left" });
                 DockPane pane = left.Pane;
 

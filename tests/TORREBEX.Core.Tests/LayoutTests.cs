@@ -23,21 +23,16 @@ namespace TORREBEX.Core.Tests
             return dir;
         }
 
-        private static PluginBase Open(string id, string prec, DockDirection direction, bool isFloat = false)
-        {
-            return Oper.OpenPlugin(new PluginOpenParam(PluginOperTests.Dll, PluginOperTests.Recording, id) { PrecPluginID = prec, Direction = direction, IsFloat = isFloat });
-        }
-
         [Fact]
         public void SavedLayout_ReopensThePluginsInTheirPlaces()
         {
             UiThread.Run(panel =>
             {
                 string dir = NewLayoutsDir();
-                PluginBase a = Open("a", null, DockDirection.None);
-                Open("b", "a", DockDirection.Right);
-                Open("c", null, DockDirection.OutBottom);
-                PluginBase f = Open("f", null, DockDirection.None, true);
+                PluginBase a = PluginOperTests.OpenBeside("a", null, DockDirection.None);
+                PluginOperTests.OpenBeside("b", "a", DockDirection.Right);
+                PluginOperTests.OpenBeside("c", null, DockDirection.OutBottom);
+                PluginBase f = PluginOperTests.OpenBeside("f", null, DockDirection.None, true);
                 Rectangle floatBounds = f.Pane.FloatWindow.Bounds;
                 UiThread.Pump();
 
@@ -64,7 +59,7 @@ namespace TORREBEX.Core.Tests
                 // 布局中的插件类已不存在：打开失败，面板的布局不停在挂起中
                 File.WriteAllText(Path.Combine(dir, "broken.config"), File.ReadAllText(Path.Combine(dir, "work.config")).Replace(PluginOperTests.Recording, "TestPlugins.Missing"));
                 Assert.Throws<PluginException>(() => Oper.OpenLayouts("broken"));
-                PluginBase d = Open("d", null, DockDirection.None);
+                PluginBase d = PluginOperTests.OpenBeside("d", null, DockDirection.None);
                 UiThread.Pump();
                 int width = PluginOperTests.Screen(d).Width;
                 panel.Parent.Width -= 100;
@@ -81,8 +76,8 @@ namespace TORREBEX.Core.Tests
             UiThread.Run(panel =>
             {
                 string dir = NewLayoutsDir();
-                Open("a", null, DockDirection.None);
-                Open("b", "a", DockDirection.Right);
+                PluginOperTests.OpenBeside("a", null, DockDirection.None);
+                PluginOperTests.OpenBeside("b", "a", DockDirection.Right);
                 Oper.SaveLayouts("work").ToList();
                 File.WriteAllText(Path.Combine(dir, "notes.txt"), "not a layout");
 
@@ -102,7 +97,7 @@ namespace TORREBEX.Core.Tests
             UiThread.Run(panel =>
             {
                 string first = NewLayoutsDir();
-                Open("a", null, DockDirection.None);
+                PluginOperTests.OpenBeside("a", null, DockDirection.None);
                 Oper.SaveLayouts("one").ToList();
 
                 string second = NewLayoutsDir();

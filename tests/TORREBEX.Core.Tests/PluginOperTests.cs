@@ -27,6 +27,11 @@ namespace TORREBEX.Core.Tests
             return Oper.OpenPlugin(Dll, Recording, id, innerParams);
         }
 
+        internal static PluginBase OpenBeside(string id, string prec, DockDirection direction, bool isFloat = false)
+        {
+            return Oper.OpenPlugin(new PluginOpenParam(Dll, Recording, id) { PrecPluginID = prec, Direction = direction, IsFloat = isFloat });
+        }
+
         [Fact]
         public void OpenPlugin_OpensDocumentTabWithParams()
         {
